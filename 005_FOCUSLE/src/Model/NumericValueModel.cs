@@ -1,0 +1,96 @@
+using FOCUSLE.Util;
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace FOCUSLE.Model
+{
+    /// <summary>
+    /// Must stay in step with LanguageManager.DispLanguageStrings, which holds the same strings.
+    /// </summary>
+    public static class LanguageId
+    {
+        public const string Japanese = "日本語";
+        public const string English = "English";
+
+        private static readonly Dictionary<DispLanguageEnum, string> _enumToId =
+            new Dictionary<DispLanguageEnum, string>
+            {
+                { DispLanguageEnum.Japanese, Japanese },
+                { DispLanguageEnum.English, English }
+            };
+        public static string GetId(DispLanguageEnum unit) => _enumToId[unit];
+
+        private static readonly Dictionary<string, DispLanguageEnum> _idToEnum =
+            new Dictionary<string, DispLanguageEnum>
+            {
+                { Japanese, DispLanguageEnum.Japanese },
+                { English, DispLanguageEnum.English },
+            };
+        /// <summary>
+        /// Throws KeyNotFoundException for an unknown id.
+        /// </summary>
+        public static DispLanguageEnum GetUnit(string id) => _idToEnum[id];
+        public static string[] GetLanguages() => new string[] { Japanese, English };
+    }
+
+    public static class PaperSize
+    {
+        public enum Enum
+        {
+            A4 = 0,
+            LETTER
+        };
+
+        public const string A4 = "A4";
+        public const string Letter = "LETTER";
+        /// <summary>
+        /// Millimetres, width by height.
+        /// </summary>
+        private static readonly Dictionary<Enum, Size> _enumToSizeMM =
+            new Dictionary<Enum, Size>
+            {
+                { Enum.A4, new Size(210, 297) },
+                { Enum.LETTER, new Size(216, 279) },
+            };
+
+        /// <summary>
+        /// Half the long side in metres, e.g. A4 297 mm gives 0.1485 and Letter 279 mm gives
+        /// 0.1395.
+        /// </summary>
+        public static float GetHalfLengthOfXm(Enum paper) =>
+            _enumToSizeMM[paper].Height / 1000.0f / 2.0f;
+        /// <summary>
+        /// Half the short side in metres, e.g. A4 0.105 and Letter 0.108.
+        /// </summary>
+        public static float GetHalfLengthOfZm(Enum paper) =>
+            _enumToSizeMM[paper].Width / 1000.0f / 2.0f;
+        /// <summary>
+        /// Exact float match against ±0.1485, the metre value SetCalibraion writes to Ideal X for
+        /// A4; any other value maps to LETTER.
+        /// </summary>
+        public static Enum GetEnumFromIdealLeftTopXcm(float x)
+        {
+            float a4_x = GetHalfLengthOfXm(Enum.A4);
+            if (x == a4_x || x == -a4_x)
+                return Enum.A4;
+            return Enum.LETTER;
+        }
+        public static string GetString(Enum e) =>
+            (e == Enum.A4) ? A4 : Letter;
+        public static string GetStringFromIdealLeftTopXcm(float x) =>
+            GetString(GetEnumFromIdealLeftTopXcm(x));
+        /// <summary>
+        /// Accepts only the exact strings "A4" and "LETTER"; anything else throws.
+        /// </summary>
+        public static Enum GetEnum(string str)
+        {
+            if (A4 == str)
+                return Enum.A4;
+            if (Letter == str)
+                return Enum.LETTER;
+            throw new NotImplementedException("PaperSize:" + str);
+        }
+    }
+}

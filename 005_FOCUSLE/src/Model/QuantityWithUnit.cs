@@ -1,0 +1,31 @@
+using System;
+
+namespace FOCUSLE.Model
+{
+    /// <summary>
+    /// 単位ありの計測値を扱うクラス Quantityに単位を付与する
+    /// </summary>
+    /// <typeparam name="TUnitConverter"></typeparam>
+    /// <typeparam name="TUnitEnum"></typeparam>
+    /// <typeparam name="TUnitSetting"></typeparam>
+    public class QuantityWithUnit<TUnitConverter, TUnitEnum, TUnitSetting>: Quantity
+        where TUnitConverter : IUnitConverter<TUnitEnum>
+        where TUnitEnum : Enum
+        where TUnitSetting : IUnitSetting<TUnitEnum>
+    {
+        protected TUnitEnum Unit;
+
+        protected TUnitConverter UnitConverter;
+
+        protected TUnitSetting UnitSetting;
+        /// <summary>
+        /// Stores only the unit and the setting. Derived constructors assign UnitConverter, and
+        /// ToString still shows the bare number without unit text.
+        /// </summary>
+        public QuantityWithUnit(TUnitSetting setting, int precision, TUnitEnum unit, float? val=null): base(precision, val)
+        {
+            this.Unit = unit;
+            this.UnitSetting = setting;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FOCUSLE.Model
+{
+    /// <summary>
+    /// Only one spin unit is offered.
+    /// </summary>
+    public enum SpinUnit
+    {
+        RPM,
+    }
+}

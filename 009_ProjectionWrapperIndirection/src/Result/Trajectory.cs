@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+
+
+namespace Projection.WrapperIndirection.Result
+{
+    /// <summary>
+    /// Balls along the flight path, kept in ascending order of their float key.
+    /// </summary>
+    public class Trajectory : IDisposable
+    {
+        SortedDictionary<float, Ball> m_balls = default;
+
+        public SortedDictionary<float, Ball> Balls { set { m_balls = value; } get { return m_balls; } }
+
+        public Trajectory()
+        {
+            m_balls = null;
+            Default();
+        }
+
+        public Trajectory op_Assign(Trajectory origin)
+        {
+            Update(origin);
+            return this;
+        }
+
+        public void Default()
+        {
+            if (m_balls == null) m_balls = new SortedDictionary<float, Ball>();
+        }
+
+        /// <summary>
+        /// Copies the dictionary, not the balls: the clone and this trajectory hold the same Ball
+        /// instances, so a change to a ball through either one is seen in both.
+        /// </summary>
+        public Trajectory Clone()
+        {
+            Trajectory trajectory = new Trajectory();
+
+            SortedDictionary<float, Ball> sortedDictionary = m_balls;
+            trajectory.m_balls = new SortedDictionary<float, Ball>(sortedDictionary);
+
+            return trajectory;
+        }
+
+        void Update(Trajectory origin)
+        {
+            // Empties the current dictionary before a new copy replaces it, and any caller still
+            // holding it through Balls sees it empty. Throws if Balls was set to null.
+            this.m_balls.Clear();
+
+            SortedDictionary<float, Ball> sortedDictionary = origin.m_balls;
+            this.m_balls = new SortedDictionary<float, Ball>(sortedDictionary);
+        }
+
+        protected virtual void Dispose(bool Dispose)
+        {
+            if (!Dispose)
+            {
+                try
+                {
+                }
+                finally
+                {
+                }
+            }
+        }
+
+        // Only public Dispose() member to force all the down chain from a destructor
+        public void Dispose()
+        {
+            Dispose(true);
+            // Tell the GC that we have done disposing our data already
+            GC.SuppressFinalize(this);
+        }
+    }
+}
