@@ -14,10 +14,6 @@ namespace Projection.WrapperDirect
 		// Delegate Exception : 
 		public delegate void DelegateException(System.Exception origin);
 
-		/// <summary>
-		/// Native-side callback that receives a pointer to the engine's exception.
-		/// </summary>
-		private unsafe delegate void RecieveException(std.exception* origin);
 		#endregion
 
 

@@ -258,15 +258,6 @@ namespace Projection.WrapperDirect.Parameter
 
         #region Managed
 
-		/// <summary>
-		/// Reads Timeout from the native structure at origin and does not keep the pointer. origin
-		/// must point to a live CDestroy for the duration of the call.
-		/// </summary>
-		public unsafe void Managed(ProjectionDirect.Parameter.CDestroy* origin)
-		{
-		    _timeout = origin->Timeout;
-		}
-
 		#endregion
 
         #region Function
@@ -1153,12 +1144,6 @@ namespace Projection.WrapperDirect.Parameter
 
         #region Managed
 		
-		public unsafe void Managed(ProjectionDirect.Parameter.CScene* origin)
-		{
-	        // The cast does not validate, so a native value outside 0 to 4 is kept as an unnamed
-	        // EnumCategory value.
-	        _category = (EnumCategory)origin->Category;
-		}
         #endregion
 
         #region Function

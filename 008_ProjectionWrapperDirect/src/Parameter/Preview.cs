@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ProjectionDirect.Parameter;
 
 namespace Projection.WrapperDirect.Parameter
 {
@@ -38,13 +37,6 @@ namespace Projection.WrapperDirect.Parameter
         }
 
         /* Methods */
-
-        public unsafe void Managed(CPreview* origin)
-        {
-            // Only the first byte of the native struct is read, and any nonzero value counts as
-            // shown. The flag must stay at offset zero.
-            this.show = *(byte*)origin != 0;
-        }
 
         public Preview Clone()
         {

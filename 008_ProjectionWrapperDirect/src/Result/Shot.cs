@@ -95,9 +95,9 @@ namespace Projection.WrapperDirect.Result
 		}
 		}
 
-		private Projection.WrapperDirect.Result.Vector m_club_speed_max;
+		private Projection.WrapperDirect.Vector m_club_speed_max;
 		[DataMember(Order = 22, Name = "ClubSpeedMax")]
-		public Projection.WrapperDirect.Result.Vector ClubSpeedMax
+		public Projection.WrapperDirect.Vector ClubSpeedMax
 		{	get
 		{   return m_club_speed_max;
 		}

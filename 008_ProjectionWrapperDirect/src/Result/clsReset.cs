@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ProjectionDirect.Result;
 
 namespace Projection.WrapperDirect.Result
 {
@@ -223,26 +222,6 @@ namespace Projection.WrapperDirect.Result
         private Vector degree;
 
         /* Constructor */
-
-        public unsafe Ball(CBall* origin) : this()
-        {
-            // The this() chain runs first, so every vector exists before Managed runs. If Managed
-            // throws, flag stays false and the object is disposed before the exception leaves the
-            // constructor. The exception is not swallowed.
-            bool flag = false;
-            try
-            {
-                Managed(origin);
-                flag = true;
-            }
-            finally
-            {
-                if (!flag)
-                {
-                    ((IDisposable)this).Dispose();
-                }
-            }
-        }
 
         public Ball()
         {
@@ -560,25 +539,6 @@ namespace Projection.WrapperDirect.Result
 
         /* Constructor */
 
-        public unsafe Frame(CFrame* origin) : this()
-        {
-            bool flag = false;
-            try
-            {
-                // Defaults are built by this() before Managed runs. On failure the frame is
-                // disposed and the exception propagates.
-                Managed(origin);
-                flag = true;
-            }
-            finally
-            {
-                if (!flag)
-                {
-                    ((IDisposable)this).Dispose();
-                }
-            }
-        }
-
         public Frame()
         {
             this.ball = null;
@@ -699,25 +659,6 @@ namespace Projection.WrapperDirect.Result
         private string format;
 
         /* Constructor */
-
-        public unsafe Measurement(CMeasurement* origin) : this()
-        {
-            bool flag = false;
-            try
-            {
-                // If Managed throws, flag stays false and the object is disposed before the
-                // exception propagates.
-                Managed(origin);
-                flag = true;
-            }
-            finally
-            {
-                if (!flag)
-                {
-                    ((IDisposable)this).Dispose();
-                }
-            }
-        }
 
         public Measurement()
         {

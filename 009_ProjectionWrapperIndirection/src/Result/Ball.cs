@@ -23,28 +23,6 @@ namespace Projection.WrapperIndirection.Result
         public Vector Degree { set { m_degree = value; } get { return m_degree; } }
 
         /// <summary>
-        /// Builds from a native result. this() runs first, so every field holds its default before
-        /// Managed(origin) fills it. If Managed throws, Dispose runs and the exception still
-        /// propagates.
-        /// </summary>
-        unsafe public Ball(ProjectionIndirection.Result.CBall* origin) : this()
-        {
-            bool succeeded = false;
-            try
-            {
-                Managed(origin);
-                succeeded = true;
-            }
-            finally
-            {
-                if (!succeeded)
-                {
-                    Dispose();
-                }
-            }
-        }
-
-        /// <summary>
         /// Valid starts false here, unlike Face and Shaft, where it starts true.
         /// </summary>
         public Ball()

@@ -22,27 +22,6 @@ namespace Projection.WrapperIndirection.Result
         public Shaft Shaft { set { m_shaft = value; } get { return m_shaft; } }
 
         /// <summary>
-        /// this() runs first, so Ball, Face and Shaft exist before Managed(origin) fills them. If
-        /// Managed throws, Dispose runs and the exception propagates.
-        /// </summary>
-        unsafe public Frame(ProjectionIndirection.Result.CFrame* origin) : this()
-        {
-            bool succeeded = false;
-            try
-            {
-                Managed(origin);
-                succeeded = true;
-            }
-            finally
-            {
-                if (!succeeded)
-                {
-                    Dispose();
-                }
-            }
-        }
-
-        /// <summary>
         /// Each part is built with its own defaults, so a fresh frame has Ball.Valid false but
         /// Face.Valid and Shaft.Valid true.
         /// </summary>

@@ -24,27 +24,6 @@ namespace Projection.WrapperIndirection.Result
         public string Name { set { m_name = value; } get { return m_name; } }
         public string Value { set { m_value = value; } get { return m_value; } }
 
-        /// <summary>
-        /// Same order as Ball and Frame: defaults first, then Managed(origin). If Managed throws,
-        /// Dispose runs and the exception propagates.
-        /// </summary>
-        unsafe public Label(ProjectionIndirection.Result.CLabel* origin) : this()
-        {
-            bool succeeded = false;
-            try
-            {
-                Managed(origin);
-                succeeded = true;
-            }
-            finally
-            {
-                if (!succeeded)
-                {
-                    Dispose();
-                }
-            }
-        }
-
         public Label()
         {
             m_name = null;
