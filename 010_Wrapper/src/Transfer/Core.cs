@@ -16,15 +16,9 @@ namespace Wrapper.Transfer
         private GCHandle _gc_exception;
 
         /// <summary>
-        /// C++側から例外が送信される際のデリゲートを参照する
-        /// </summary>
-        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private unsafe delegate void RecieveException(Integration.Exception.CBase* @object);
-
-        /// <summary>
         /// 例外が送信された際のデリゲートを保持する
         /// </summary>
-        public delegate void DelegateException(Exception @object);
+        public delegate void DelegateException(System.Exception @object);
 
         private Core.DelegateException TransferException;
         private object m_async_exception;
