@@ -206,9 +206,9 @@ internal class BallTrajectory : TrajectoryModelBase
         double vy = state[2];
         double vz = state[1];
         this.RotateAboutVertical(azimuth, ref vz, ref vy, ref vx);
-        ak[sampleIndex].Vx_mps = vx;
-        ak[sampleIndex].Vy_mps = vy;
-        ak[sampleIndex].Vz_mps = vz;
+        ak[sampleIndex].Vx_mps = MetersPerFoot * vx;
+        ak[sampleIndex].Vy_mps = MetersPerFoot * vy;
+        ak[sampleIndex].Vz_mps = MetersPerFoot * vz;
         // The ushort cast drops the fraction. Spin must stay within 0..65535.
         ak[sampleIndex].Spin_revminute = (ushort)spin;
         ak[sampleIndex].Index = sampleIndex;
