@@ -256,10 +256,6 @@ namespace Projection.WrapperDirect.Parameter
 		
 		#endregion
 
-        #region Managed
-
-		#endregion
-
         #region Function
 
 	    public Destroy Clone()
@@ -1082,8 +1078,8 @@ namespace Projection.WrapperDirect.Parameter
 	public class Scene : IDisposable
 	{
 		/// <summary>
-		/// These numeric values are what Managed maps the native CScene Category onto. Renumbering
-		/// changes how stored and native values correspond.
+		/// These numeric values are what ProjectorManager reads as Scene.Category. Renumbering
+		/// changes how sent and read values correspond.
 		/// </summary>
 		public enum EnumCategory : int
 		{
@@ -1141,10 +1137,6 @@ namespace Projection.WrapperDirect.Parameter
 		}
 
 		#endregion
-
-        #region Managed
-		
-        #endregion
 
         #region Function
 

@@ -1,0 +1,100 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Xunit;
+using Direct = Projection.WrapperDirect;
+using Indirect = Projection.WrapperIndirection;
+
+public class WrapperTests
+{
+	// Stands where ProjectorManager listens and returns the next frame's name and payload.
+	static string[] Receive(UdpClient listener)
+	{
+		IPEndPoint from = null;
+		string frame = Encoding.UTF8.GetString(listener.Receive(ref from));
+		Assert.Equal('\x01', frame[0]);
+		Assert.EndsWith("\x03", frame);
+		return frame.Substring(1, frame.Length - 2).Split('\x02');
+	}
+
+	[Fact]
+	public void OperationsSendTheirFramesByUdp()
+	{
+		using (UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 50020)))
+		{
+			listener.Client.ReceiveTimeout = 5000;
+			Direct.Interface direct = new Direct.Interface();
+			Indirect.Interface indirect = new Indirect.Interface();
+
+			// Something has bound the port: nothing is started, the Run scene is sent.
+			direct.Initialize(new Direct.Parameter.Initialize { ProjectorManager = "none", Timeout = 0 });
+			Assert.True(direct.IsInitialized());
+			Assert.Equal(new[] { "Scene", "{\"Data\":{\"Category\":0}}" }, Receive(listener));
+
+			direct.Arrangement(new Direct.Parameter.Arrangement { Driver = new Direct.Vector(1, 5, 2) });
+			Receive(listener);
+			// -1 keeps what was sent last for that axis.
+			direct.Arrangement(new Direct.Parameter.Arrangement { Show = false, Driver = new Direct.Vector(-1, -1, 3) });
+			Assert.Equal(new[] { "Arrangement", "{\"Data\":{\"Show\":false,\"Driver\":{\"X\":1,\"Y\":5,\"Z\":3},\"Iron\":{\"X\":0,\"Y\":0,\"Z\":0},\"IronScale\":{\"X\":-1,\"Y\":-1,\"Z\":-1}}}" }, Receive(listener));
+
+			direct.Preview(new Direct.Parameter.Preview { Show = true });
+			Assert.Equal(new[] { "Preview", "{\"Data\":{\"Show\":true}}" }, Receive(listener));
+
+			Indirect.Result.Shot shot = new Indirect.Result.Shot();
+			shot.Labels[Indirect.Result.Label.EnumCategory.Left] = new Indirect.Result.Label { Name = "CARRY", Value = "200.5" };
+			shot.Trajectory.Balls[0.5f] = new Indirect.Result.Ball { Valid = true, Location = new Indirect.Vector { X = 1, Y = 2, Z = 3 } };
+			indirect.Shot(shot);
+			string[] received = Receive(listener);
+			Assert.Equal("Shot", received[0]);
+			Assert.Contains("\"ImpactFrame\":0,", received[1]);
+			Assert.Contains("\"Measurements\":[{\"key\":101,\"value\":{\"Valid\":true,\"Name\":\"CARRY\",", received[1]);
+			Assert.Contains("\"Format\":\"200.5\"}}],\"Labels\":[{\"key\":101,\"value\":101}]", received[1]);
+			Assert.Contains("\"Balls\":[{\"key\":0.5,\"value\":{\"Valid\":true,\"Location\":{\"X\":1,\"Y\":2,\"Z\":3}", received[1]);
+
+			indirect.ClearShot();
+			Assert.Equal(new[] { "Reset", "{\"Data\":{\"Standard\":false,\"Shot\":true}}" }, Receive(listener));
+
+			direct.Destroy(new Direct.Parameter.Destroy());
+			Assert.False(direct.IsInitialized());
+			Assert.Equal(new[] { "Scene", "{\"Data\":{\"Category\":4}}" }, Receive(listener));
+		}
+	}
+
+	[Fact]
+	public void TransferDeviceToPhysicalMapsByPerspective()
+	{
+		// A skewed device quadrilateral onto a floor rectangle centred on 0.
+		float[,] actual = { { 100, 80 }, { 520, 60 }, { 600, 420 }, { 40, 380 } };
+		float[,] ideal = { { -0.5f, 0.3f }, { 0.5f, 0.3f }, { 0.5f, -0.3f }, { -0.5f, -0.3f } };
+		Direct.Parameter.Calibration calibration = new Direct.Parameter.Calibration();
+		Direct.Parameter.SymmetryPosition[] corners = { calibration.LeftTop, calibration.RightTop, calibration.RightBottom, calibration.LeftBottom };
+		for (int i = 0; i < 4; i++)
+		{
+			corners[i].Actual = new Direct.Point(actual[i, 0], actual[i, 1]);
+			corners[i].Ideal = new Direct.Point(ideal[i, 0], ideal[i, 1]);
+		}
+		Direct.Interface direct = new Direct.Interface();
+		direct.CalibrationDeviceAndPhysical(calibration);
+
+		for (int i = 0; i < 4; i++)
+		{
+			Direct.Vector corner = direct.TransferDeviceToPhysical(new Direct.Point(actual[i, 0], actual[i, 1]));
+			Assert.Equal(ideal[i, 0], corner.X, 4);
+			Assert.Equal(0, corner.Y);
+			Assert.Equal(ideal[i, 1], corner.Z, 4);
+		}
+
+		// The crossing of the device diagonals is the floor rectangle's centre.
+		Direct.Vector centre = direct.TransferDeviceToPhysical(Crossing(actual));
+		Assert.Equal(0, centre.X, 4);
+		Assert.Equal(0, centre.Z, 4);
+	}
+
+	static Direct.Point Crossing(float[,] p)
+	{
+		// Diagonals LeftTop-RightBottom and RightTop-LeftBottom.
+		float dx1 = p[2, 0] - p[0, 0], dy1 = p[2, 1] - p[0, 1], dx2 = p[3, 0] - p[1, 0], dy2 = p[3, 1] - p[1, 1];
+		float t = ((p[1, 0] - p[0, 0]) * dy2 - (p[1, 1] - p[0, 1]) * dx2) / (dx1 * dy2 - dy1 * dx2);
+		return new Direct.Point(p[0, 0] + t * dx1, p[0, 1] + t * dy1);
+	}
+}
