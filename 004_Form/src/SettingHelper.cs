@@ -16,7 +16,7 @@ public static class SettingHelper
 	/// </returns>
 	public static string GetConfigurationFileFolder()
 	{
-		string program = Process.GetCurrentProcess().MainModule.FileName;
+		string program = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
 		string programFilesFolder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
 		string programFilesX86Folder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
 

@@ -224,6 +224,17 @@ namespace Converter
     }
 }
 
+namespace Converter
+{
+    /// <summary>
+    /// Names of the signals the converter sets for the processing side.
+    /// </summary>
+    public enum Control
+    {
+        ProjectorManagerStart,
+    }
+}
+
 namespace Converter.Event
 {
     public class ExitArgs : EventArgs

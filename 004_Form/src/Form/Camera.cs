@@ -1,4 +1,3 @@
-using Converter.Worker;
 using System;
 using UnityEngine;
 

@@ -3,16 +3,10 @@ using System;
 using Singleton;
 using Transfer;
 using Converter;
-using Converter.PhysicsCamera;
-using Locale;
-using TweenParameter;
 using DG.Tweening;
 using Coordinate;
 using Setting;
-using TrajectoryMeasurement;
-using TrajectoryMeasurement.PropertyArray;
 using Coordinate;
-using Colorful;
 
 namespace Form
 {

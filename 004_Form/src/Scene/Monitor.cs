@@ -152,7 +152,7 @@ namespace Scene {
       postscript += ",Height:" + display.Height.ToString();
 
       // 現在プロセス
-      var process = Process.GetCurrentProcess();
+      var process = System.Diagnostics.Process.GetCurrentProcess();
 
       // ポストスクリプト
       postscript += ",ProcessId:" + process.Id.ToString();

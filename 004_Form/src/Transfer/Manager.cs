@@ -55,6 +55,7 @@ namespace Transfer
         private readonly EventWaitHandle _complete = new EventWaitHandle(true, EventResetMode.AutoReset);
 
         private UdpClient _client = null;
+        private IPEndPoint _endpoint = null;
         /// <summary>
         /// Levels below this are dropped without being sent.
         /// </summary>
@@ -74,8 +75,10 @@ namespace Transfer
 
             lock (_async_communication)
             {
+                // Not connected: on Linux a connected socket turns a missing listener into a
+                // send error, which would end the program.
                 _client = new UdpClient();
-                _client.Connect(endpoint);
+                _endpoint = endpoint;
 
                 _lower = lower;
             }
@@ -127,7 +130,7 @@ namespace Transfer
                     System.Array.Copy(datagrams, 0, bytes, 0, datagrams.Length);
                     bytes[datagrams.Length] = Term;
 
-                    result = _client.BeginSend(bytes, bytes.Length, OnSend, _client);
+                    result = _client.BeginSend(bytes, bytes.Length, _endpoint, OnSend, _client);
                 }
             }
 

@@ -1,5 +1,3 @@
-using Form.Setting;
-using Form.Transfer;
 using Singleton;
 using UnityEngine;
 
