@@ -73,8 +73,8 @@ namespace FSS
     {
         protected AirEnvironment aj;
         protected BallPosition[] ak;
-        internal BallPosition al;
-        internal BallPosition am;
+        protected BallPosition al;
+        protected BallPosition am;
         protected int an;
         protected double ao;
 

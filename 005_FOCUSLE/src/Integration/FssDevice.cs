@@ -68,7 +68,7 @@ namespace FOCUSLE.Integration
         void HandleBallStatus(object sender, StatusArgs e)
         {
             // Only the first detected ball is reported. The device Y becomes z in the event.
-            if (e.Information == EnumStatus.DetectionComplete)
+            if (e.Information == EnumStatus.BallLocked)
             {
                 BallLocation location = new BallLocation();
                 location.IsExist = e.Balls.Any();
@@ -81,7 +81,7 @@ namespace FOCUSLE.Integration
 
                 OnBallStatus?.Invoke(this, location);
             }
-            else if (e.Information == EnumStatus.Static)
+            else if (e.Information == EnumStatus.BallSearch)
             {
                 BallLocation location = new BallLocation();
                 location.IsExist = false;
@@ -89,7 +89,7 @@ namespace FOCUSLE.Integration
 
                 OnBallStatus?.Invoke(this, location);
             }
-            else if (e.Information == EnumStatus.Shot)
+            else if (e.Information == EnumStatus.BallLaunched)
             {
                 BallLocation location = new BallLocation();
                 location.IsExist = false;

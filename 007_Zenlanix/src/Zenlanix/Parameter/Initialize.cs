@@ -128,11 +128,16 @@ public class Initialize
 
 	/// <summary>
 	/// Takes Fahrenheit and psi as given in the parameter names, not the stored Temperature and
-	/// Pressure fields.
+	/// Pressure fields, and relative humidity in percent. Returns kg/m³: the dry air and the water
+	/// vapour (humidity × saturation pressure, Magnus formula) each as an ideal gas.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public float CalculateAirDensity(float relativeHumidity, float temperatureF, float pressurePsi)
 	{
-		return 0f;
+		double celsius = (temperatureF - 32.0) * 5.0 / 9.0;
+		double kelvin = celsius + 273.15;
+		double pressure = pressurePsi * 6894.757;
+		double vapour = relativeHumidity / 100.0 * 610.78 * Math.Exp(17.27 * celsius / (celsius + 237.3));
+		return (float)((pressure - vapour) / (287.058 * kelvin) + vapour / (461.495 * kelvin));
 	}
 }
