@@ -1,26 +1,34 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// ProjectorManager as the engine loads it: the StartUp asset enabled once on the player's
-/// context, frames into Converter.Manager, the player loop stepped until the posted work ran.
+/// ProjectorManager as the host example starts it: the StartUp asset and the scene's GameObjects
+/// on the player's context, frames into Converter.Manager, the player loop stepped until the posted
+/// work ran. The listener on 127.0.0.1:50020 is closed again so that other tests can bind it.
 /// </summary>
 public static class Projector
 {
-    private static readonly Lazy<StartUp> _startUp = new Lazy<StartUp>(() =>
+    private static readonly Lazy<Dictionary<string, GameObject>> _scene = new Lazy<Dictionary<string, GameObject>>(() =>
     {
         Player.Install();
-        return ScriptableObject.CreateInstance<StartUp>();
+        Dictionary<string, GameObject> scene = Host.Program.Scene();
+        Receiver.Manager.Instance.End();
+        return scene;
     });
 
-    public static void Start() => _ = _startUp.Value;
+    public static GameObject Object(string name) => _scene.Value[name];
 
     public static byte[] Frame(string name, string json) =>
         new byte[] { 1 }.Concat(Encoding.UTF8.GetBytes(name)).Concat(new byte[] { 2 })
@@ -28,12 +36,14 @@ public static class Projector
 
     public static void Send(params byte[][] datagrams)
     {
-        Start();
+        _ = _scene.Value;
         foreach (byte[] datagram in datagrams)
         {
             Converter.Manager.Instance.Enqueue(datagram);
         }
     }
+
+    public static void Send(string name, string data) => Send(Frame(name, "{\"Data\":" + data + "}"));
 
     /// <summary>Steps the player until done holds, for up to five seconds.</summary>
     public static void Until(Func<bool> done)
@@ -52,17 +62,18 @@ public class ProjectorFrameTests
     private static Setting.Manager.Configuration Configuration => Setting.Manager.Instance.GetConfiguration();
 
     [Fact]
-    public void EquipmentFrameUpdatesTheSettingsAndWritesConfigurationJson()
+    public void EquipmentFrameSavesTheSettingsAndReappliesTheHandedness()
     {
         bool left = !Configuration.Equipment.LeftOrigin;
-        Projector.Send(Projector.Frame("Equipment", $"{{\"Data\":{{\"Language\":\"localizedText_en-US.json\",\"LeftOrigin\":{left.ToString().ToLower()},\"FlipSideUp\":false}}}}"));
+        Projector.Send("Equipment", $"{{\"Language\":\"localizedText_en-US.json\",\"LeftOrigin\":{left.ToString().ToLower()},\"FlipSideUp\":false}}");
 
         Projector.Until(() => Configuration.Equipment.LeftOrigin == left);
         Projector.Until(() => File.ReadAllText("configuration.json").Contains($"\"LeftOrigin\":{left.ToString().ToLower()}"));
+        Projector.Until(() => Projector.Object("Origin Rotation").transform.localRotation.y == (left ? 1 : 0));
     }
 
     [Fact]
-    public void FrameSplitOverTwoDatagramsIsJoined()
+    public void DisplayFrameSplitOverTwoDatagramsIsJoinedAndSaved()
     {
         int x = Configuration.Display.X + 7;
         byte[] frame = Projector.Frame("Display", $"{{\"Data\":{{\"Show\":true,\"X\":{x},\"Y\":0,\"Width\":1920,\"Height\":1080}}}}");
@@ -72,18 +83,118 @@ public class ProjectorFrameTests
     }
 
     [Fact]
+    public void CameraFramesMoveTheirCameras()
+    {
+        Projector.Send("MainCamera", "{\"Position\":{\"X\":1.5,\"Y\":3,\"Z\":-2},\"Rotation\":{\"X\":90,\"Y\":0,\"Z\":0},\"FieldOfView\":25}");
+        Projector.Send("TrajectoryCamera", "{\"Position\":{\"X\":2,\"Y\":1300,\"Z\":0},\"Rotation\":{\"X\":90,\"Y\":0,\"Z\":0},\"FieldOfView\":21}");
+        Projector.Send("MeasurementCamera", "{\"Position\":{\"X\":0.5,\"Y\":3,\"Z\":0},\"Rotation\":{\"X\":90,\"Y\":0,\"Z\":0},\"FieldOfView\":16}");
+
+        Projector.Until(() => Projector.Object("Measurement Camera").GetComponent<Camera>().fieldOfView == 16);
+        Assert.Equal(25, Projector.Object("Main Camera").GetComponent<Camera>().fieldOfView);
+        Assert.Equal(-2, Projector.Object("Main Camera").transform.position.z);
+        Assert.Equal(2, Projector.Object("Trajectory Camera").transform.position.x);
+    }
+
+    [Fact]
+    public void ArrangementFramePlacesTheMarkersAndShowsTheLayer()
+    {
+        Projector.Send("Preview", "{\"Show\":false}");
+        Projector.Send("Arrangement", "{\"Show\":true,\"Driver\":{\"X\":0.3,\"Y\":0,\"Z\":0.1},\"Iron\":{\"X\":-0.3,\"Y\":0,\"Z\":0.1},\"IronScale\":{\"X\":1.2,\"Y\":1,\"Z\":1.2}}");
+        Projector.Until(() => Projector.Object("Iron").transform.localScale.x == 1.2f);
+        Assert.Equal(0.3f, Projector.Object("Driver").transform.localPosition.x);
+        Assert.True(Projector.Object("Arrangement").activeSelf);
+
+        Projector.Send("Arrangement", "{\"Show\":false,\"Driver\":{\"X\":0.3,\"Y\":0,\"Z\":0.1},\"Iron\":{\"X\":-0.3,\"Y\":0,\"Z\":0.1},\"IronScale\":{\"X\":-1,\"Y\":-1,\"Z\":-1}}");
+        Projector.Until(() => !Projector.Object("Arrangement").activeSelf);
+    }
+
+    [Fact]
+    public void PreviewFrameSwitchesPreviewAndMeasurementLayers()
+    {
+        Projector.Send("Preview", "{\"Show\":true}");
+        Projector.Until(() => Projector.Object("Preview").activeSelf && !Projector.Object("Measurement").activeSelf);
+
+        Projector.Send("Preview", "{\"Show\":false}");
+        Projector.Until(() => !Projector.Object("Preview").activeSelf && Projector.Object("Measurement").activeSelf);
+    }
+
+    [Fact]
+    public void StandardFrameMovesTheTargetAndEndsEcoModeUntilReset()
+    {
+        GameObject eco = Projector.Object("EcoMode").transform.Find("Text_EcoMode").gameObject;
+        Projector.Send(Projector.Frame("EcoMode", ""));
+        Projector.Until(() => eco.activeSelf);
+
+        Projector.Send("Preview", "{\"Show\":false}");
+        Projector.Send("Standard", "{\"Show\":true,\"Find\":true,\"Center\":{\"X\":0.1,\"Y\":0.5,\"Z\":0.2},\"Degree\":{\"X\":0,\"Y\":15,\"Z\":0}}");
+        Projector.Until(() => Projector.Object("Standard Position").transform.localPosition.z == 0.2f);
+        Assert.Equal(Quaternion.Euler(0, 15, 0).y, Math.Abs(Projector.Object("Standard Rotation").transform.localRotation.y), 5);
+        Assert.True(Projector.Object("BallDetection").activeSelf);
+        Assert.False(Projector.Object("BallWait").activeSelf);
+        Assert.False(eco.activeSelf);
+
+        Projector.Send("Reset", "{\"Standard\":true,\"Shot\":false}");
+        Projector.Until(() => Projector.Object("Standard Position").transform.localPosition.z == 0);
+    }
+
+    [Fact]
+    public void SceneFrameLoadsTheScene()
+    {
+        Projector.Send("Scene", "{\"Category\":2}");
+        Projector.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Scenes/カメラの校正");
+    }
+
+    [Fact]
+    public void BadPayloadIsShownByEmergency()
+    {
+        Projector.Send(Projector.Frame("Preview", "{\"Data\":{\"Show\":tru"));
+
+        Projector.Until(() => Status.Manager.Instance.Category == Status.EnumCategory.ReceiveError);
+        Projector.Until(() => Projector.Object("Emergency").GetComponent<Text>().text == "Projection data could not be read.");
+        Status.Manager.Instance.Clear();
+    }
+
+    [Fact]
     public void UnknownNameChangesNothing()
     {
-        Projector.Start();
-        Projector.Until(() => Configuration.Display != null);
+        Projector.Send("Preview", "{\"Show\":false}");
+        Projector.Until(() => !Status.Manager.Instance.Preview);
         string before = Serialized();
-        Status.Manager.Instance.Preview = false;
 
-        Projector.Send(Projector.Frame("Unknown", "{\"Data\":{\"X\":1}}") .Concat(Projector.Frame("Preview", "{\"Data\":{\"Show\":true}}")).ToArray());
+        Projector.Send(Projector.Frame("Unknown", "{\"Data\":{\"X\":1}}").Concat(Projector.Frame("Preview", "{\"Data\":{\"Show\":true}}")).ToArray());
 
         Projector.Until(() => Status.Manager.Instance.Preview);
         Assert.Equal(before, Serialized());
         Assert.Equal(Status.EnumCategory.Success, Status.Manager.Instance.Category);
+    }
+
+    [Fact]
+    public void ProgramStartsAndEndsOnQuit()
+    {
+        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "out", "Projection", "ProjectorManager.exe");
+        using (var log = new UdpClient(new IPEndPoint(IPAddress.Loopback, 55031)))
+        using (System.Diagnostics.Process program = System.Diagnostics.Process.Start(new ProcessStartInfo(exe) { UseShellExecute = false }))
+        {
+            try
+            {
+                // Its log tells when the scene's Quit component is up.
+                log.Client.ReceiveTimeout = 10000;
+                IPEndPoint from = null;
+                while (!Encoding.UTF8.GetString(log.Receive(ref from)).Contains("Quit.Quit.Awake()"))
+                {
+                }
+                byte[] quit = Projector.Frame("Scene", "{\"Data\":{\"Category\":4}}");
+                log.Send(quit, quit.Length, new IPEndPoint(IPAddress.Loopback, 50020));
+                Assert.True(program.WaitForExit(10000));
+            }
+            finally
+            {
+                if (!program.HasExited)
+                {
+                    program.Kill();
+                }
+            }
+        }
     }
 
     private static string Serialized()

@@ -44,11 +44,11 @@ public class StartUp : ScriptableObject
 		// 設定管理
 		Setting.Manager setting = Singleton.Template<Setting.Manager>.Instance;
 
-		// 状態通知
-		new Tuple<Status.EnumCategory, string>(Status.EnumCategory.Success, "");
-
 		// 状態通知管理
 		Status.Manager state = Singleton.Template<Status.Manager>.Instance;
+
+		// 状態通知
+		state.Update(Status.EnumCategory.Success, "", Color.green);
 
 		// 設定ファイル読込
 		try
@@ -136,7 +136,7 @@ public class StartUp : ScriptableObject
 			transfer.Output(Transfer.Logging.Level.Error, $"{procedure},{content}");
 
 			// 状態通知
-			new Tuple<Status.EnumCategory, string>(Status.EnumCategory.CommunicationError, "ErrorConverterStart");
+			state.Update(Status.EnumCategory.CommunicationError, localization.Acquisition("ErrorConverterStart"), Color.yellow);
 		}
 
 		// 受信管理
@@ -162,7 +162,7 @@ public class StartUp : ScriptableObject
 			transfer.Output(Transfer.Logging.Level.Error, $"{procedure},{content}");
 
 			// 状態通知
-			new Tuple<Status.EnumCategory, string>(Status.EnumCategory.CommunicationError, "ErrorReceiverStart");
+			state.Update(Status.EnumCategory.CommunicationError, localization.Acquisition("ErrorReceiverStart"), Color.yellow);
 		}
 
 		// アニメーション管理
@@ -187,7 +187,7 @@ public class StartUp : ScriptableObject
 			transfer.Output(Transfer.Logging.Level.Error, $"{procedure},{content}");
 
 			// 状態通知
-			new Tuple<Status.EnumCategory, string>(Status.EnumCategory.DotWeenError, "ErrorMovieStart");
+			state.Update(Status.EnumCategory.DotWeenError, localization.Acquisition("ErrorMovieStart"), Color.yellow);
 		}
 
 		// シグナル通知管理
@@ -208,7 +208,7 @@ public class StartUp : ScriptableObject
 			transfer.Output(Transfer.Logging.Level.Error, $"{procedure},{content}");
 
 			// 状態通知
-			new Tuple<Status.EnumCategory, string>(Status.EnumCategory.SignalError, "ErrorSignal");
+			state.Update(Status.EnumCategory.SignalError, localization.Acquisition("ErrorSignal"), Color.yellow);
 		}
 	}
 }

@@ -40,6 +40,8 @@ namespace UnityEngine
 		}
 	}
 
+	public sealed class MeshRenderer : Renderer { }
+
 	public enum LineTextureMode
 	{
 		Stretch,
@@ -48,7 +50,7 @@ namespace UnityEngine
 
 	public sealed class LineRenderer : Renderer
 	{
-		private List<Vector3> _positions = new List<Vector3>();
+		private List<Vector3> _positions = new List<Vector3> { Vector3.zero, new Vector3(0, 0, 1) };
 
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
