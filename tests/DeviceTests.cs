@@ -4,9 +4,10 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using FOCUSLE.Integration;
+using FOCUSLE.Model;
+using Projection.WrapperIndirection.Measurement;
 using Xunit;
-using Zenlanix;
-using Zenlanix.Event;
 using Zenlanix.Parameter;
 
 public class DeviceTests
@@ -17,42 +18,47 @@ public class DeviceTests
         Assert.InRange(new Initialize().CalculateAirDensity(0f, 59f, 14.7f), 1.21f, 1.24f);
     }
 
-    // Through the SDK calls and handlers FssDevice registers (FssDevice itself compiles once
-    // ShotFactory does): the feed's device, ball and shot, the shot flown by 006.
+    // Through FssDevice as the program uses it: the feed's device, ball and shot, the shot flown by
+    // 006 and made into a Shot by ShotFactory.
     [Fact]
-    public void FeedBallAndShotReachTheHandlers()
+    public void FeedBallAndShotReachFssDevice()
     {
-        var statuses = new BlockingCollection<StatusArgs>();
-        var shots = new BlockingCollection<ShotArgs>();
-        var initialize = new Initialize { OnStatus = (s, e) => statuses.Add(e), OnShot = (s, e) => shots.Add(e) };
-        Interface.Initialize(initialize, null);
+        var ms = new MeasurementSetting();
+        ms.Update(new AppSettings());
+        var device = new FssDevice(ms);
+        var events = new BlockingCollection<object>();
+        device.OnConnect += (s, e) => events.Add("connect");
+        device.OnBallStatus += (s, e) => events.Add(e);
+        device.OnShot += (s, e) => events.Add(e);
+        device.Initialize(null);
         try
         {
             using var feed = new UdpClient();
             void Send(string json) { byte[] b = Encoding.UTF8.GetBytes(json); feed.Send(b, b.Length, "127.0.0.1", 50030); }
             Send("{\"Device\":\"Falcon\",\"Serial\":\"A1\"}");
-            Assert.True(SpinWait.SpinUntil(() => Interface.Search(new Search()).Devices.Any(d => d.DeviceType == "Falcon" && d.Serial == "A1"), 5000));
-            Assert.Throws<Zenlanix.Exception.Connection>(() => Interface.Connect(new Connect { SerialNumber = "Z9" }));
-            Interface.Connect(new Connect { SerialNumber = "A1" });
-            Assert.Equal(EnumStatus.Connect, statuses.Take().Information);
+            Assert.True(SpinWait.SpinUntil(() => device.GetDevices().Contains("Falcon A1"), 5000));
+            Assert.Throws<ApplicationException>(() => device.Connect("Falcon Z9"));
+            device.Connect("Falcon A1");
+            Assert.Equal("connect", events.Take());
 
             Send("{\"Ball\":{\"X\":0.12,\"Y\":-0.3}}");
-            Assert.True(statuses.TryTake(out StatusArgs placed, 5000));
-            Assert.Equal((EnumStatus.BallLocked, 0.12f, -0.3f), (placed.Information, placed.Balls[0].X, placed.Balls[0].Y));
+            Assert.True(events.TryTake(out object placed, 5000));
+            var ball = (BallLocation)placed;
+            Assert.Equal((true, 0.12f, -0.3f), (ball.IsExist, ball.x, ball.z));
 
             // 150 mph, 11°, 2700 rpm in air of 1.225 kg/m³ carries about 225 m.
             Send("{\"Shot\":{\"BallSpeed\":67.06,\"LaunchAngle\":11,\"Azimuth\":0,\"BackSpin\":2700,\"SideSpin\":0,\"ValidClub\":true,\"ClubSpeed\":45.2}}");
-            Assert.True(shots.TryTake(out ShotArgs shot, 5000));
-            Assert.Equal(EnumStatus.BallLaunched, statuses.Take().Information);
-            var landing = shot.Information.Trajectorys.Last().Value;
-            Assert.Equal(Math.Sqrt(landing.X * landing.X + landing.Z * landing.Z), shot.Information.Carry, 2);
-            Assert.InRange(shot.Information.Carry, 215f, 235f);
-            Assert.Equal((45.2f, float.MaxValue), (shot.Information.ClubSpeed, shot.Information.Lie));
+            Assert.True(events.TryTake(out object launched, 5000));
+            Assert.True(((BallLocation)launched).IsShot);
+            Assert.True(events.TryTake(out object shot, 5000));
+            var m = ((ShotInfo)shot).shot.Measurements;
+            Assert.InRange(m[EnumCategory.Carry].GetValue().Value, 215f, 235f);
+            Assert.Equal((45.2f, null), (m[EnumCategory.HeadSpeed].GetValue(), m[EnumCategory.LieAngle].GetValue()));
+            Assert.NotEmpty(((ShotInfo)shot).shot.Trajectory.Balls);
         }
         finally
         {
-            Interface.Disconnect();
-            Interface.Destroy(new Destroy { OnStatus = initialize.OnStatus, OnShot = initialize.OnShot });
+            device.Dispose();
         }
     }
 }

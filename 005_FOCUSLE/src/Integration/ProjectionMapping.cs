@@ -397,31 +397,31 @@ namespace FOCUSLE.Integration
 
             param.Trajectory = si.shot.Trajectory;
                 
-            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.First] = new Label
+            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Left] = new Label
             {
                 Name = Util.LanguageManager.Instance.GetString(Model.EnumMeasurementString.GetString((Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[0])),
                 Value = si.shot.Measurements[(Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[0]].ToString(),
             };
 
-            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Second] = new Label
+            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Center] = new Label
             {
                 Name = Util.LanguageManager.Instance.GetString(Model.EnumMeasurementString.GetString((Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[1])),
                 Value = si.shot.Measurements[(Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[1]].ToString(),
             };
 
-            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Third] = new Label
+            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Right] = new Label
             {
                 Name = Util.LanguageManager.Instance.GetString(Model.EnumMeasurementString.GetString((Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[2])),
                 Value = si.shot.Measurements[(Projection.WrapperIndirection.Measurement.EnumCategory)meas_shown[2]].ToString(),
             };
 
-            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Fourth] = new Label
+            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.TrajectoryLeft] = new Label
             {
                 	Name = Util.LanguageManager.Instance.GetString("CARRY"),
                 	Value = si.shot.Measurements[Projection.WrapperIndirection.Measurement.EnumCategory.Carry].ToString(),
                 };
 
-            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.Fifth] = new Label
+            param.Labels[Projection.WrapperIndirection.Result.Label.EnumCategory.TrajectoryRight] = new Label
             {
                 	Name = Util.LanguageManager.Instance.GetString("OFFLINE"),
                 	Value = si.shot.Measurements[Projection.WrapperIndirection.Measurement.EnumCategory.Offline].ToString(),
@@ -436,7 +436,7 @@ namespace FOCUSLE.Integration
                 // Set before ShowStandard, so a HideStandard arriving during the shot is ignored.
                 _showingShot = true;
 
-                if (_lastBallLocation != null)
+                if (_preHitBallLocation != null)
                 {
                     // Redraws the target at the pre-hit spot with ball found set to false. In
                     // floor mode this also refreshes _lastBallLocation.

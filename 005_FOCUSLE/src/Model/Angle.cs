@@ -1,5 +1,4 @@
 using FOCUSLE.Util;
-using Projection.WrapperIndirection.Variable;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -43,11 +43,12 @@ namespace FOCUSLE.Model
         {
             ActivationCode = null;
             DispLanguage = LanguageManager.DefaultLanguage;
-            VisibleItems = new List<int> { (int)EnumCategory.SPIN_AXIS,
-                (int)EnumCategory.DRIVING_DISTANCE, (int)EnumCategory.TRAJECTORY};
-            DistanceUnit = (int)Projection.WrapperDirect.EnumDistanceUnit.METER;
-            ShortUnit = (int)Projection.WrapperDirect.EnumDistanceUnit.METER;
-            SpeedUnit = (int)Projection.WrapperDirect.EnumSpeedUnit.KM_PER_SEC;
+            VisibleItems = new List<int> { (int)EnumCategory.SpinAxis,
+                (int)EnumCategory.TotalDistance, (int)EnumCategory.BallSpeed};
+            // Indices into MeasurementUnits' lists, as MeasurementSetting.Update reads them.
+            DistanceUnit = MeasurementUnits.GetDistanceUnits().IndexOf(LengthUnit.Meter);
+            ShortUnit = MeasurementUnits.GetShortUnits().IndexOf(LengthUnit.MILLIMETER);
+            SpeedUnit = MeasurementUnits.GetSpeedUnits().IndexOf(Model.SpeedUnit.KM_HOUR);
             RightStance = true;
             _shotColor = "#FFD700";
         }
@@ -59,28 +60,31 @@ namespace FOCUSLE.Model
         {
             return new List<EnumCategory>
             {
-                EnumCategory.HAND_SPEED,
-                EnumCategory.HAND_ACCELERATION,
-                EnumCategory.HANDLE_SPEED,
-                EnumCategory.HANDLE_ROTATIONAL_SPEED,
-                EnumCategory.HEAD_SPEED,
-                EnumCategory.HEAD_ACCELERATION,
-                EnumCategory.BALL_SPEED,
-                EnumCategory.SPIN_RPM,
-                EnumCategory.SPIN_AXIS,
-                EnumCategory.SMASH_FACTOR,
-                EnumCategory.DRIVING_DISTANCE,
-                EnumCategory.DRIVING_DIRECTION,
-                EnumCategory.DRIVING_CARRY,
-                EnumCategory.DRIVING_LAUNCH_ANGLE,
-                EnumCategory.DRIVING_LAUNCH_DIRECTION,
-                EnumCategory.DRIVING_MAX_HEIGHT,
-                EnumCategory.TRAJECTORY,
-                EnumCategory.ACUTE_ANGLE,
-                EnumCategory.KNOB_RADIUS,
-                EnumCategory.KNOB_CENTER,
-                EnumCategory.BALL_POSITION,
-                EnumCategory.WEIGHT_CENTER
+                EnumCategory.BallSpeed,
+                EnumCategory.LaunchAngle,
+                EnumCategory.LaunchDirection,
+                EnumCategory.BackSpin,
+                EnumCategory.SideSpin,
+                EnumCategory.TotalSpin,
+                EnumCategory.SpinAxis,
+                EnumCategory.HeadSpeed,
+                EnumCategory.ClubPath,
+                EnumCategory.FaceToTarget,
+                EnumCategory.FaceToPath,
+                EnumCategory.AttackAngle,
+                EnumCategory.LieAngle,
+                EnumCategory.LoftAngle,
+                EnumCategory.HorizontalHittingPoint,
+                EnumCategory.VerticalHittingPoint,
+                EnumCategory.FaceAxis,
+                EnumCategory.EffectiveLoft,
+                EnumCategory.ClosingRate,
+                EnumCategory.SmashFactor,
+                EnumCategory.Carry,
+                EnumCategory.Offline,
+                EnumCategory.TotalDistance,
+                EnumCategory.DescentAngle,
+                EnumCategory.PeakHeight
             };
         }
     }

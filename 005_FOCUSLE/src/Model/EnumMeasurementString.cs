@@ -29,7 +29,7 @@ namespace FOCUSLE.Model
                 }
             }
             // A string that matches no listed key, including null, falls back to UNKNOWN.
-            return Projection.WrapperIndirection.Measurement.EnumCategory.UNKNOWN;
+            return Projection.WrapperIndirection.Measurement.EnumCategory.Unknown;
         }
 
         /// <summary>

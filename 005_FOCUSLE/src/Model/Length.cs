@@ -120,7 +120,7 @@ namespace FOCUSLE.Model
         /// <summary>
         /// Unlike the other quantities, the caller chooses the precision here.
         /// </summary>
-        public LengthQuantity(LengthSetting setting, LengthUnit unit, int precision, float? value): base(setting, precision, unit, value)
+        public LengthQuantity(LengthSetting setting, LengthUnit unit, int precision, float? value = null): base(setting, precision, unit, value)
         {
             UnitConverter = new LengthConverter();
         }
@@ -134,7 +134,7 @@ namespace FOCUSLE.Model
         /// <summary>
         /// Fixed at one decimal place.
         /// </summary>
-        public LengthRightLeftQuantity(LengthSetting setting, LengthUnit unit,float? value):base(setting, 1, unit, value) 
+        public LengthRightLeftQuantity(LengthSetting setting, LengthUnit unit,float? value = null):base(setting, 1, unit, value) 
         {
             UnitConverter = new LengthConverter();
             Suffix = new RightLeftSuffix();

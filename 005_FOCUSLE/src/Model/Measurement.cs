@@ -1,4 +1,3 @@
-using Projection.WrapperIndirection.Variable;
 using System.Collections.Generic;
 
 namespace FOCUSLE.Model

@@ -8,7 +8,7 @@ namespace FOCUSLE.Model
     /// </summary>
     public class LengthHighLowQuantity : QuantityWithUnitAndSuffix<LengthConverter, LengthUnit, LengthSetting, HighLowSuffix>
     {
-        public LengthHighLowQuantity(LengthSetting setting, LengthUnit unit, float? value)
+        public LengthHighLowQuantity(LengthSetting setting, LengthUnit unit, float? value = null)
             : base(setting, 1, unit, value)
         {
             // The converter and suffix are assigned after the base constructor has run, so base
@@ -24,7 +24,7 @@ namespace FOCUSLE.Model
     /// </summary>
     public class LengthToeHeelQuantity : QuantityWithUnitAndSuffix<LengthConverter, LengthUnit, LengthSetting, HeelToeSuffix>
     {
-        public LengthToeHeelQuantity(LengthSetting setting, LengthUnit unit, float? value)
+        public LengthToeHeelQuantity(LengthSetting setting, LengthUnit unit, float? value = null)
             : base(setting, 1, unit, value)
         {
             UnitConverter = new LengthConverter();
@@ -37,7 +37,7 @@ namespace FOCUSLE.Model
     /// </summary>
     public class AngleQuantity : QuantityWithUnit<AngleConverter, AngleUnit, AngleSetting>
     {
-        public AngleQuantity(AngleSetting setting, AngleUnit unit, float? val)
+        public AngleQuantity(AngleSetting setting, AngleUnit unit, float? val = null)
             : base(setting, 1, unit, val)
         {
             UnitConverter = new AngleConverter();
@@ -46,7 +46,7 @@ namespace FOCUSLE.Model
 
     public class AngleInOutQuantity : QuantityWithUnitAndSuffix<AngleConverter, AngleUnit, AngleSetting, InOutSuffix>
     {
-        public AngleInOutQuantity(AngleSetting setting, AngleUnit unit, float? val) 
+        public AngleInOutQuantity(AngleSetting setting, AngleUnit unit, float? val = null) 
             : base(setting, 1, unit, val)
         {
             UnitConverter = new AngleConverter();

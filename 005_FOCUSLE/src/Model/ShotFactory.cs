@@ -22,14 +22,14 @@ namespace FOCUSLE.Model
             Shot result = new Shot();
 
             if (fss_shot.VerticalPath == float.MaxValue)
-                result.Measurements[EnumCategory.AngleUpDown] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.AttackAngle] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree);
             else
-                result.Measurements[EnumCategory.AngleUpDown] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.VerticalPath);
+                result.Measurements[EnumCategory.AttackAngle] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.VerticalPath);
 
             if (fss_shot.BackSpin == float.MaxValue)
-                result.Measurements[EnumCategory.SpinBack] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM);
+                result.Measurements[EnumCategory.BackSpin] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM);
             else
-                result.Measurements[EnumCategory.SpinBack] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM, fss_shot.BackSpin);
+                result.Measurements[EnumCategory.BackSpin] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM, fss_shot.BackSpin);
 
             if (fss_shot.BallSpeed == float.MaxValue)
                 result.Measurements[EnumCategory.BallSpeed] = new SpeedQuantity(setting.SpeedSetting, SpeedUnit.METER_SEC);
@@ -47,9 +47,9 @@ namespace FOCUSLE.Model
                 result.Measurements[EnumCategory.ClosingRate] = new Quantity(0, fss_shot.ClosingRateSec);
 
             if (fss_shot.HorizontalPath == float.MaxValue)
-                result.Measurements[EnumCategory.CubHorPath] = new AngleInOutQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.ClubPath] = new AngleInOutQuantity(setting.AngleSetting, AngleUnit.Degree);
             else
-                result.Measurements[EnumCategory.CubHorPath] = new AngleInOutQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.HorizontalPath);
+                result.Measurements[EnumCategory.ClubPath] = new AngleInOutQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.HorizontalPath);
 
             if (fss_shot.EffectiveLoft == float.MaxValue)
                 result.Measurements[EnumCategory.EffectiveLoft] = new Quantity(1);
@@ -76,21 +76,21 @@ namespace FOCUSLE.Model
             // Smash is ball speed over club speed, e.g. 70 / 46.7 is about 1.5. A zero club speed
             // is not guarded here.
             if (fss_shot.BallSpeed == float.MaxValue || fss_shot.ClubSpeed == float.MaxValue)
-                result.Measurements[EnumCategory.Smash] = new Quantity(2);
+                result.Measurements[EnumCategory.SmashFactor] = new Quantity(2);
             else
-                result.Measurements[EnumCategory.Smash] = new Quantity(2, fss_shot.BallSpeed / fss_shot.ClubSpeed);
+                result.Measurements[EnumCategory.SmashFactor] = new Quantity(2, fss_shot.BallSpeed / fss_shot.ClubSpeed);
 
             // Club speed uses a range check instead of the MaxValue marker: anything above 100 m/s
             // is treated as unmeasured, so the MaxValue marker also falls here.
             if (fss_shot.ClubSpeed > 100f)
-                result.Measurements[EnumCategory.CubSpeed] = new SpeedQuantity(setting.SpeedSetting, SpeedUnit.METER_SEC);
+                result.Measurements[EnumCategory.HeadSpeed] = new SpeedQuantity(setting.SpeedSetting, SpeedUnit.METER_SEC);
             else
-                result.Measurements[EnumCategory.CubSpeed] = new SpeedQuantity(setting.SpeedSetting, SpeedUnit.METER_SEC, fss_shot.ClubSpeed);
+                result.Measurements[EnumCategory.HeadSpeed] = new SpeedQuantity(setting.SpeedSetting, SpeedUnit.METER_SEC, fss_shot.ClubSpeed);
 
             if (fss_shot.HorizontalImpact == float.MaxValue)
-                result.Measurements[EnumCategory.ImpactHorizon] = new LengthToeHeelQuantity(setting.ShortSetting, LengthUnit.MILLIMETER);
+                result.Measurements[EnumCategory.HorizontalHittingPoint] = new LengthToeHeelQuantity(setting.ShortSetting, LengthUnit.MILLIMETER);
             else
-                result.Measurements[EnumCategory.ImpactHorizon] = new LengthToeHeelQuantity(setting.ShortSetting, LengthUnit.MILLIMETER, fss_shot.HorizontalImpact);
+                result.Measurements[EnumCategory.HorizontalHittingPoint] = new LengthToeHeelQuantity(setting.ShortSetting, LengthUnit.MILLIMETER, fss_shot.HorizontalImpact);
 
             if (fss_shot.LaunchAngle == float.MaxValue)
                 result.Measurements[EnumCategory.LaunchAngle] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree);
@@ -98,9 +98,9 @@ namespace FOCUSLE.Model
                 result.Measurements[EnumCategory.LaunchAngle] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.LaunchAngle);
 
             if (fss_shot.Azimuth == float.MaxValue)
-                result.Measurements[EnumCategory.LaunchAzimuth] = new AngleRightLeftQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.LaunchDirection] = new AngleRightLeftQuantity(setting.AngleSetting, AngleUnit.Degree);
             else
-                result.Measurements[EnumCategory.LaunchAzimuth] = new AngleRightLeftQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.Azimuth);
+                result.Measurements[EnumCategory.LaunchDirection] = new AngleRightLeftQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.Azimuth);
 
             if (fss_shot.Lie == float.MaxValue)
                 result.Measurements[EnumCategory.LieAngle] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree);
@@ -108,9 +108,9 @@ namespace FOCUSLE.Model
                 result.Measurements[EnumCategory.LieAngle] = new AngleUpDownQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.Lie);
 
             if (fss_shot.Loft == float.MaxValue)
-                result.Measurements[EnumCategory.Loft] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.LoftAngle] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree);
             else
-                result.Measurements[EnumCategory.Loft] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.Loft);
+                result.Measurements[EnumCategory.LoftAngle] = new AngleQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.Loft);
 
             if (fss_shot.Offline == float.MaxValue)
                 result.Measurements[EnumCategory.Offline] = new LengthRightLeftQuantity(setting.OfflineSetting, LengthUnit.Meter);
@@ -118,26 +118,26 @@ namespace FOCUSLE.Model
                 result.Measurements[EnumCategory.Offline] = new LengthRightLeftQuantity(setting.OfflineSetting, LengthUnit.Meter, fss_shot.Offline);
 
             if (fss_shot.SideSpin == float.MaxValue)
-                result.Measurements[EnumCategory.SpinAxis] = new SpinRightLeftQuantity(setting.SpinSetting, SpinUnit.RPM);
+                result.Measurements[EnumCategory.SideSpin] = new SpinRightLeftQuantity(setting.SpinSetting, SpinUnit.RPM);
             else
-                result.Measurements[EnumCategory.SpinAxis] = new SpinRightLeftQuantity(setting.SpinSetting, SpinUnit.RPM, fss_shot.SideSpin);
+                result.Measurements[EnumCategory.SideSpin] = new SpinRightLeftQuantity(setting.SpinSetting, SpinUnit.RPM, fss_shot.SideSpin);
 
             // Spin axis and total spin come from both spin components, so either one missing
             // leaves both empty.
             if (fss_shot.BackSpin == float.MaxValue || fss_shot.SideSpin == float.MaxValue)
             {
-                result.Measurements[EnumCategory.SpinAxis3] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree);
-                result.Measurements[EnumCategory.SpinTotal] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM);
+                result.Measurements[EnumCategory.SpinAxis] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.TotalSpin] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM);
             }
             else
             {
                 // Tilt of the spin vector measured from the back-spin direction in degrees. For
                 // example, back 3000 and side 0 give 90 - 90 = 0; back 3000 and side 3000 give 90
                 // - 45 = 45.
-                result.Measurements[EnumCategory.SpinAxis3] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree, 90.0f - (float)(Math.Atan2(fss_shot.BackSpin, fss_shot.SideSpin) * 180.0 / Math.PI));
+                result.Measurements[EnumCategory.SpinAxis] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree, 90.0f - (float)(Math.Atan2(fss_shot.BackSpin, fss_shot.SideSpin) * 180.0 / Math.PI));
                 // Total spin is the length of the (back, side) vector, e.g. back 3000 and side
                 // 4000 give 5000 rpm.
-                result.Measurements[EnumCategory.SpinTotal] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM, (float)Math.Sqrt(Math.Pow(fss_shot.BackSpin, 2) + Math.Pow(fss_shot.SideSpin, 2)));
+                result.Measurements[EnumCategory.TotalSpin] = new SpinQuantity(setting.SpinSetting, SpinUnit.RPM, (float)Math.Sqrt(Math.Pow(fss_shot.BackSpin, 2) + Math.Pow(fss_shot.SideSpin, 2)));
             }
 
             if (fss_shot.TotalDistance == float.MaxValue)
@@ -146,19 +146,19 @@ namespace FOCUSLE.Model
                 result.Measurements[EnumCategory.TotalDistance] = new LengthQuantity(setting.CarrySetting, LengthUnit.Meter, 0, fss_shot.TotalDistance);
 
             if (fss_shot.DescentAngle == float.MaxValue)
-                result.Measurements[EnumCategory.LandingAngle] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.DescentAngle] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree);
             else
-                result.Measurements[EnumCategory.LandingAngle] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.DescentAngle);
+                result.Measurements[EnumCategory.DescentAngle] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.DescentAngle);
 
             if (fss_shot.BallPeak.Y == float.MaxValue)
-                result.Measurements[EnumCategory.BallPeakAzimuth] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree);
+                result.Measurements[EnumCategory.PeakHeight] = new LengthQuantity(setting.DistanceSetting, LengthUnit.Meter, 1);
             else
-                result.Measurements[EnumCategory.BallPeakAzimuth] = new AngleLeftRightQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.BallPeak.Y);
+                result.Measurements[EnumCategory.PeakHeight] = new LengthQuantity(setting.DistanceSetting, LengthUnit.Meter, 1, fss_shot.BallPeak.Y);
 
             if (fss_shot.VerticalImpact == float.MaxValue)
-                result.Measurements[EnumCategory.ImpactVertical] = new LengthHighLowQuantity(setting.ShortSetting, LengthUnit.MILLIMETER);
+                result.Measurements[EnumCategory.VerticalHittingPoint] = new LengthHighLowQuantity(setting.ShortSetting, LengthUnit.MILLIMETER);
             else
-                result.Measurements[EnumCategory.ImpactVertical] = new LengthHighLowQuantity(setting.ShortSetting, LengthUnit.MILLIMETER, fss_shot.VerticalImpact);
+                result.Measurements[EnumCategory.VerticalHittingPoint] = new LengthHighLowQuantity(setting.ShortSetting, LengthUnit.MILLIMETER, fss_shot.VerticalImpact);
 
             /// trajectory
             float prev_x = -100.0f;
