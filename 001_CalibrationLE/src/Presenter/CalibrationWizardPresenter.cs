@@ -82,7 +82,7 @@ namespace CalibrationLE.Presenter
                     for (int i = 0; i < 2; i++)
                     {
                         bool RightStance = (i == 0);
-                        _calibrationInfo.SetDefaultConfiguration(RightStance, upsideDown: false);
+                        _calibrationInfo.SetDefaultConfiguration(RightStance, upsidedown: false);
                     }
                 }
                 // Device and projection setup run off the UI thread so the progress display keeps

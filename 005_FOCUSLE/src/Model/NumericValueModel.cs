@@ -40,7 +40,8 @@ namespace FOCUSLE.Model
         public enum Enum
         {
             A4 = 0,
-            LETTER
+            LETTER,
+            A2
         };
 
         public const string A4 = "A4";
@@ -53,6 +54,7 @@ namespace FOCUSLE.Model
             {
                 { Enum.A4, new Size(210, 297) },
                 { Enum.LETTER, new Size(216, 279) },
+                { Enum.A2, new Size(420, 594) },
             };
 
         /// <summary>

@@ -7,12 +7,6 @@ using System.Text.Json.Serialization;
 
 namespace FOCUSLE.Util
 {
-    public enum DispLanguageEnum
-    {
-        Japanese,
-        English,
-    }
-
     public class LanguageManager
     {
         public static readonly DispLanguageEnum DefaultLanguage = DispLanguageEnum.English;
