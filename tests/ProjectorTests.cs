@@ -204,3 +204,64 @@ public class ProjectorFrameTests
         return Encoding.UTF8.GetString(stream.ToArray());
     }
 }
+
+public class ProjectorShotTests
+{
+    /// <summary>A driver shot of four frames (impact at 1), three labelled measurements and two trajectory panels.</summary>
+    private static string Shot()
+    {
+        string V(double x, double y, double z) => $"{{\"X\":{x},\"Y\":{y},\"Z\":{z}}}";
+        string M(string name, string format) => $"{{\"Name\":\"{name}\",\"Valid\":true,\"Numeric\":1,\"Coefficient\":1,\"Digits\":1,\"Unit\":\"\",\"Format\":\"{format}\"}}";
+        string frames = string.Join(",", Enumerable.Range(0, 4).Select(i =>
+            $"{{\"Ball\":{{\"Valid\":true,\"Location\":{V(0, 0, 0.1 * Math.Max(0, i - 1))},\"Degree\":{V(0, 0, 0)}}}," +
+            $"\"Face\":{{\"Valid\":true,\"Location\":{V(0, 0, 0.1 * i - 0.2)},\"Degree\":{V(0, 2 * i, 0)}}}," +
+            $"\"Shaft\":{{\"Valid\":true,\"Line\":{{\"Start\":{V(0, 0, 0)},\"End\":{V(0, 1, -0.3)}}}}}}}"));
+        return "{\"ClubCategory\":1,\"ClubIndexName\":\"1W\",\"ClubShotNo\":1,\"ClubColor\":\"#FF8000\",\"ImpactFrame\":1," +
+            $"\"Frames\":[{frames}],\"ClubSpeedMax\":{V(0, 0, -0.1)}," +
+            $"\"Measurements\":[{{\"key\":1,\"value\":{M("BALL SPEED", "67.0")}}},{{\"key\":2,\"value\":{M("LAUNCH ANGLE", "11.0")}}},{{\"key\":201,\"value\":{M("CARRY", "210.5")}}},{{\"key\":3,\"value\":{M("OFFLINE", "L 4.2")}}}]," +
+            "\"Labels\":[{\"key\":101,\"value\":1},{\"key\":102,\"value\":2},{\"key\":103,\"value\":201},{\"key\":1,\"value\":201},{\"key\":2,\"value\":3}]," +
+            $"\"Trajectory\":{{\"Balls\":[{{\"key\":0,\"value\":{{\"Valid\":true,\"Location\":{V(0, 0, 0)}}}}},{{\"key\":0.5,\"value\":{{\"Valid\":true,\"Location\":{V(1, 10, 20)}}}}},{{\"key\":1,\"value\":{{\"Valid\":true,\"Location\":{V(2, 0, 40)}}}}}]}}," +
+            "\"ShowClubPath\":true,\"ShowFace\":true,\"ShowShaft\":true,\"ShowLogo\":false,\"ValidAnimation\":true,\"NiceShot\":true}";
+    }
+
+    private static void NewShot()
+    {
+        Projector.Send("Reset", "{\"Standard\":false,\"Shot\":true}");
+        Projector.Until(() => Projector.Object("Shot Animation").transform.childCount == 0);
+        Projector.Send("Shot", Shot());
+    }
+
+    [Fact]
+    public void ShotShowsItsPanelsAndFliesTheBallUntilReset()
+    {
+        Projector.Send("Preview", "{\"Show\":false}");
+        NewShot();
+        GameObject measurement = Projector.Object("Shot Measurement");
+        Projector.Until(() => measurement.transform.Find("Right/データ/値")?.GetComponent<Text>().text == "210.5");
+        Assert.Equal("BALL SPEED", measurement.transform.Find("Left/タイトル/値").GetComponent<Text>().text);
+        Assert.True(measurement.transform.Find("Center").gameObject.activeSelf);
+        Transform trajectory = Projector.Object("Shot Trajectory").transform;
+        Assert.Equal("L 4.2", trajectory.Find("TrajectoryRight/データ").GetComponent<TextMesh>().text);
+        Assert.True(Projector.Object("NiceShot").activeSelf);
+
+        Projector.Until(() => Math.Abs(trajectory.Find("Origin/Ball(Clone)").localPosition.z) == 40);
+        Assert.Equal(-2, trajectory.Find("Origin/Ball(Clone)").localPosition.x);
+
+        Projector.Send("Reset", "{\"Standard\":false,\"Shot\":true}");
+        Projector.Until(() => !measurement.transform.Find("Left").gameObject.activeSelf && trajectory.Find("Origin").childCount == 0);
+    }
+
+    [Fact]
+    public void ReplayPlaysTheSwingAndLoops()
+    {
+        NewShot();
+        Transform animation = Projector.Object("Shot Animation").transform;
+        Projector.Until(() => animation.Find("ボール1W_1") != null);
+        Transform ball = animation.Find("ボール1W_1");
+        Assert.Equal(4, animation.Find("フェースパス1W_1").GetComponent<LineRenderer>().positionCount);
+
+        // Impact at frame 1: the ball goes from frame 0's place to frame 3's, then the loop starts over.
+        Projector.Until(() => ball.localPosition.z == 0.2f);
+        Projector.Until(() => ball.localPosition.z == 0);
+    }
+}

@@ -1203,6 +1203,8 @@ namespace Form
                 // When the wait finishes, Draw runs again. It kills this sequence and rebuilds it,
                 // which produces the endless loop.
                 _sequence.AppendInterval(_wait).OnComplete(() => OnComplete());
+                // StartUp turns DOTween's autoplay off, so the built sequence is started here.
+                _sequence.Play();
             }
 
             private void OnComplete()

@@ -91,6 +91,13 @@ namespace Result
                 ClubIndexName = this.ClubIndexName,
                 ClubShotNo = this.ClubShotNo,
                 ClubColor = this.ClubColor,
+                ImpactFrame = this.ImpactFrame,
+                ShowClubPath = this.ShowClubPath,
+                ShowFace = this.ShowFace,
+                ShowShaft = this.ShowShaft,
+                ShowLogo = this.ShowLogo,
+                ValidAnimation = this.ValidAnimation,
+                NiceShot = this.NiceShot,
             };
 
             // A null or empty list is replaced on this instance itself, so calling Clone also
