@@ -53,7 +53,8 @@ public class DeviceTests
             Assert.True(events.TryTake(out object shot, 5000));
             var m = ((ShotInfo)shot).shot.Measurements;
             Assert.InRange(m[EnumCategory.Carry].GetValue().Value, 215f, 235f);
-            Assert.Equal((45.2f, null), (m[EnumCategory.HeadSpeed].GetValue(), m[EnumCategory.LieAngle].GetValue()));
+            // 45.2 m/s in the default km/h.
+            Assert.Equal(("162.7", "--"), (m[EnumCategory.HeadSpeed].ToString(), m[EnumCategory.LieAngle].ToString()));
             Assert.NotEmpty(((ShotInfo)shot).shot.Trajectory.Balls);
         }
         finally

@@ -33,7 +33,7 @@ namespace FOCUSLE.Model
             string res; 
             if (this.Value != null)
             {
-                res = this.Round((float)this.Value);
+                res = this.Round((float)this.GetValue());
             }
             else
             {
@@ -43,7 +43,7 @@ namespace FOCUSLE.Model
             return res;
         }
         //新しい単位に変更できるように型をfloat?変更
-        public float? GetValue()
+        public virtual float? GetValue()
         {
             // Returns the stored value as is, with no unit conversion.
             return Value;

@@ -19,13 +19,26 @@ namespace FOCUSLE.Model
 
         protected TUnitSetting UnitSetting;
         /// <summary>
-        /// Stores only the unit and the setting. Derived constructors assign UnitConverter, and
-        /// ToString still shows the bare number without unit text.
+        /// Stores the unit the value is given in and the setting. Derived constructors assign
+        /// UnitConverter; ToString shows the bare number without unit text.
         /// </summary>
         public QuantityWithUnit(TUnitSetting setting, int precision, TUnitEnum unit, float? val=null): base(precision, val)
         {
             this.Unit = unit;
             this.UnitSetting = setting;
+        }
+
+        /// <summary>
+        /// The value in the setting's current unit, e.g. 100 given in meters reads 109.36 when the
+        /// setting is yards.
+        /// </summary>
+        public override float? GetValue()
+        {
+            if (this.Value == null)
+            {
+                return null;
+            }
+            return UnitConverter.ConvertFromBase(UnitConverter.ConvertToBase((float)this.Value, Unit), UnitSetting.GetCurrent());
         }
     }
 }
