@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -57,6 +58,55 @@ public class WrapperTests
 			direct.Destroy(new Direct.Parameter.Destroy());
 			Assert.False(direct.IsInitialized());
 			Assert.Equal(new[] { "Scene", "{\"Data\":{\"Category\":4}}" }, Receive(listener));
+		}
+	}
+
+	[Fact]
+	public void OperationsRoundTripThroughProjectorManager()
+	{
+		Setting.Manager.Configuration configuration() => Setting.Manager.Instance.GetConfiguration();
+		Projector.Object("Driver");
+		// ProjectorManager's own listener, closed again after the scene came up.
+		Receiver.Manager.Instance.Begin(IPAddress.Loopback, 50020);
+		try
+		{
+			Direct.Interface direct = new Direct.Interface();
+			Indirect.Interface indirect = new Indirect.Interface();
+			bool left = !configuration().Equipment.LeftOrigin;
+
+			direct.Initialize(new Direct.Parameter.Initialize { ProjectorManager = "none", Timeout = 0 });
+			direct.Equipment(new Direct.Parameter.Equipment { Language = "localizedText_en-US.json", LeftOrigin = left });
+			direct.Display(new Direct.Parameter.Display { Show = true, X = 11, Width = 1280, Height = 720 });
+			direct.MeasurementCamera(new Direct.Parameter.Camera { Position = new Direct.Vector(0.5f, 3, 0), Rotation = new Direct.Vector(90, 0, 0), FieldOfView = 17 });
+			direct.Arrangement(new Direct.Parameter.Arrangement { Driver = new Direct.Vector(0.25f, 0, 0.5f), IronScale = new Direct.Vector(1.5f, 1, 1.5f) });
+			direct.Preview(new Direct.Parameter.Preview { Show = false });
+			direct.Standard(new Direct.Result.Standard { Show = true, Find = true, Center = new Direct.Vector(0.125f, 0, 0.375f) });
+			Indirect.Result.Shot shot = new Indirect.Result.Shot { ClubColor = "#FFD700" };
+			shot.Labels[Indirect.Result.Label.EnumCategory.Center] = new Indirect.Result.Label { Name = "BALL SPEED", Value = "60.2" };
+			shot.Trajectory.Balls[0.25f] = new Indirect.Result.Ball { Location = new Indirect.Vector { X = 1, Y = 2, Z = 3 } };
+			indirect.Shot(shot);
+
+			Projector.Until(() => Result.Manager.Instance.Shots().Any(item => item.ClubColor == "#FFD700"));
+			Assert.Equal("Scenes/運転", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.Equal(left, configuration().Equipment.LeftOrigin);
+			Assert.Equal(11, configuration().Display.X);
+			Assert.Equal(17, configuration().MeasurementCamera.FieldOfView);
+			Assert.Equal(new[] { 0.25, 0, 0.5, 1.5, 1, 1.5 }, new[] { configuration().Arrangement.Driver.X, configuration().Arrangement.Driver.Y, configuration().Arrangement.Driver.Z, configuration().Arrangement.IronScale.X, configuration().Arrangement.IronScale.Y, configuration().Arrangement.IronScale.Z });
+			Assert.False(Status.Manager.Instance.Preview);
+			Assert.Equal(0.375, Result.Manager.Instance.GetStandard().Center.Z);
+			Result.Shot received = Result.Manager.Instance.Shots().Single(item => item.ClubColor == "#FFD700");
+			Assert.Equal(102, received.Labels.Single(label => label.Key == Result.Shot.EnumLabel.Center).Value);
+			Result.Measurement measurement = received.Measurements.Single(item => item.Key == 102).Value;
+			Assert.Equal(new[] { "BALL SPEED", "60.2" }, new[] { measurement.Name, measurement.Format });
+			Assert.Equal(0.25, received.Trajectory.Balls.Single().Key);
+			Assert.Equal(3, received.Trajectory.Balls.Single().Value.Location.Z);
+
+			indirect.ClearShot();
+			Projector.Until(() => Result.Manager.Instance.Shots().Count == 0);
+		}
+		finally
+		{
+			Receiver.Manager.Instance.End();
 		}
 	}
 
