@@ -86,8 +86,8 @@ public class WrapperTests
 			shot.Trajectory.Balls[0.25f] = new Indirect.Result.Ball { Location = new Indirect.Vector { X = 1, Y = 2, Z = 3 } };
 			indirect.Shot(shot);
 
-			Projector.Until(() => Result.Manager.Instance.Shots().Any(item => item.ClubColor == "#FFD700"));
-			Assert.Equal("Scenes/運転", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			// The scene is loaded on the player's loop, the rest on the converter's thread.
+			Projector.Until(() => Result.Manager.Instance.Shots().Any(item => item.ClubColor == "#FFD700") && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Scenes/運転");
 			Assert.Equal(left, configuration().Equipment.LeftOrigin);
 			Assert.Equal(11, configuration().Display.X);
 			Assert.Equal(17, configuration().MeasurementCamera.FieldOfView);
