@@ -89,6 +89,7 @@ namespace UnityEngine
 				{
 					behaviour.Message("FixedUpdate");
 				}
+				Rigidbody.Simulate(Time.fixedDeltaTime);
 				Resume(routine => routine.Wait is WaitForFixedUpdate);
 			}
 			while (_posted.TryDequeue(out Action action))

@@ -10,7 +10,7 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 	}
 
-	public class Renderer : Component
+	public partial class Renderer : Component
 	{
 		private Material _material = new Material((Shader)null);
 		private bool _instanced;
