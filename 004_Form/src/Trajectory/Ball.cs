@@ -3,8 +3,6 @@ using UnityEngine;
 
 using Form.Windows.DLL.CBindings;
 
-using Transfer = Form.Transfer;
-
 namespace Trajectory
 {
     /// <summary>
@@ -355,25 +353,25 @@ namespace Trajectory
         /// </summary>
         private void SetStartParamData(ShotData shot_data, ref CStartParam cStartParamData)
         {
-            if(shot_data.Measurements.ContainsKey((int)Form.Transfer.Reply.Data.Measurement.Integer.BallSpeed))
+            if(shot_data.Measurements.ContainsKey((int)Result.Measurement.EnumCategory.BallSpeed))
             {
-                cStartParamData.BallSpeed = shot_data.Measurements[(int)Form.Transfer.Reply.Data.Measurement.Integer.BallSpeed].Numeric;
+                cStartParamData.BallSpeed = shot_data.Measurements[(int)Result.Measurement.EnumCategory.BallSpeed].Numeric;
             }
-            if(shot_data.Measurements.ContainsKey((int)Form.Transfer.Reply.Data.Measurement.Integer.Elevation))
+            if(shot_data.Measurements.ContainsKey((int)Result.Measurement.EnumCategory.LaunchAngle))
             {
-                cStartParamData.VAng = shot_data.Measurements[(int)Form.Transfer.Reply.Data.Measurement.Integer.Elevation].Numeric;
+                cStartParamData.VAng = shot_data.Measurements[(int)Result.Measurement.EnumCategory.LaunchAngle].Numeric;
             }
-            if(shot_data.Measurements.ContainsKey((int)Form.Transfer.Reply.Data.Measurement.Integer.Direction))
+            if(shot_data.Measurements.ContainsKey((int)Result.Measurement.EnumCategory.SideAngle))
             {
-                cStartParamData.HAng = shot_data.Measurements[(int)Form.Transfer.Reply.Data.Measurement.Integer.Direction].Numeric;
+                cStartParamData.HAng = shot_data.Measurements[(int)Result.Measurement.EnumCategory.SideAngle].Numeric;
             }
-            if(shot_data.Measurements.ContainsKey((int)Form.Transfer.Reply.Data.Measurement.Integer.BackSpin))
+            if(shot_data.Measurements.ContainsKey((int)Result.Measurement.EnumCategory.BackSpin))
             {
-                cStartParamData.BackSpin = shot_data.Measurements[(int)Form.Transfer.Reply.Data.Measurement.Integer.BackSpin].Numeric;
+                cStartParamData.BackSpin = shot_data.Measurements[(int)Result.Measurement.EnumCategory.BackSpin].Numeric;
             }
-            if(shot_data.Measurements.ContainsKey((int)Form.Transfer.Reply.Data.Measurement.Integer.SideSpin))
+            if(shot_data.Measurements.ContainsKey((int)Result.Measurement.EnumCategory.SideSpin))
             {
-                cStartParamData.SideSpin = shot_data.Measurements[(int)Form.Transfer.Reply.Data.Measurement.Integer.SideSpin].Numeric;
+                cStartParamData.SideSpin = shot_data.Measurements[(int)Result.Measurement.EnumCategory.SideSpin].Numeric;
             }
             cStartParamData.nAxisX = 0;
             cStartParamData.nAxisX = 0;

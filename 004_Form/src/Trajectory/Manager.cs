@@ -3,8 +3,6 @@ using UnityEngine;
 
 using Form.Windows.DLL.CBindings;
 
-using Form.Transfer;
-
 namespace Trajectory
 {
 

@@ -325,7 +325,7 @@ namespace Trajectory
         /// </summary>
         private Vector3 GetAimVector()
         {
-            var settingManager = Form.Setting.Manager.Instance;
+            var settingManager = Setting.Manager.Instance;
             var configuration = settingManager.GetConfiguration();
             var defaultAimVector = new Vector3(-1.0f, 0.0f, 0.0f);
 

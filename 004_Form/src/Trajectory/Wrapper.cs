@@ -40,7 +40,7 @@ namespace Trajectory
 
         public System.Numerics.Vector3 CarryPos { get; set; }
 
-        public Define.Club.EnumCategory CategoryClub { get; set; }
+        public Projection.WrapperIndirection.Club.EnumCategory CategoryClub { get; set; }
 
         public ShotData()
         {

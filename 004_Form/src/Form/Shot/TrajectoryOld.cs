@@ -281,9 +281,7 @@ namespace Form.Shot
 						KeyValuePair<Result.Shot.EnumLabel, int> label = shot.Labels[index_label];
 						int measurement_category = label.Value;
 						int index = shot.Measurements.FindIndex(item => item.Key == measurement_category);
-						// Index 0 is treated like a missing measurement, so the first entry never
-						// fills a panel.
-						if ((index < 0) || (index <= 0))
+						if (index < 0)
 						{
 							break;
 						}
