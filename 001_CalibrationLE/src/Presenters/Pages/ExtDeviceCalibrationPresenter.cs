@@ -374,7 +374,7 @@ namespace CalibrationLE.Presenters.Pages
         {
             try
             {
-                _view.ProjectorX = newValue;
+                _view.ProjectorX = GetProjector(newValue);
                 // Moves using both current model values so a change on one axis keeps the other.
                 _projectionMapping.MoveCircle(_modelBallXPos.Value / InternalProjectorRatio, _modelBallZPos.Value / InternalProjectorRatio);
                 var pj = GetProjectorPoint();
@@ -393,7 +393,7 @@ namespace CalibrationLE.Presenters.Pages
         {
             try
             {
-                _view.ProjectorY = newValue;
+                _view.ProjectorY = GetProjector(newValue);
                 _projectionMapping.MoveCircle(_modelBallXPos.Value / InternalProjectorRatio, _modelBallZPos.Value / InternalProjectorRatio);
                 var pj = GetProjectorPoint();
                 pj.Y = GetProjector(newValue);

@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using CalibrationLE.Presenter;
+using CalibrationLE.Views.Pages;
+using FOCUSLE.Integration;
+using FOCUSLE.Model;
+using FOCUSLE.Util;
+using Xunit;
+using WinForm = System.Windows.Forms.Form;
+
+/// <summary>
+/// The wizard as CalibrationLE's Program joins it, on a form created but not shown: a listener on
+/// 127.0.0.1:50020 stands for ProjectorManager, the device is the stand-in fed by UDP, buttons are
+/// clicked through their OnClick / OnMouseDown and the UI thread's queue is pumped meanwhile.
+/// </summary>
+public class CalibrationTests
+{
+    private static void Feed(string json)
+    {
+        using var feed = new UdpClient();
+        byte[] b = Encoding.UTF8.GetBytes(json);
+        feed.Send(b, b.Length, "127.0.0.1", 50030);
+    }
+
+    private static void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 1000 && !done(); i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        Assert.True(done());
+    }
+
+    private static void Raise(Control root, string button, string method, EventArgs e) =>
+        typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(root.Controls.Find(button, true).Single(), new object[] { e });
+
+    private static void Wizard(Action<WinForm, CalibrationWizardPresenter, string> steps)
+    {
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        using var projector = new UdpClient(new IPEndPoint(IPAddress.Loopback, 50020));
+        string file = Path.GetTempFileName();
+        File.Delete(file);
+        var device = new FssDevice(new MeasurementSetting());
+        var projection = new ProjectionMapping(new NullLogger(), "ProjectorManager.exe");
+        using WinForm form = CalibrationLE.Program.CreateWizard(projection, device, new AppSettings(),
+            new CalibrationInfoRepository(file, new NullLogger()), new NullLogger(), out CalibrationWizardPresenter presenter);
+        try
+        {
+            _ = presenter.InitializeAsync();
+            Pump(() => presenter.GetShowPage() == 0);
+            steps(form, presenter, file);
+        }
+        finally
+        {
+            projection.Destroy();
+            device.Dispose();
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void NextThroughThePagesWithBallsPlacedSavesTheCornerPairs()
+    {
+        Wizard((form, presenter, file) =>
+        {
+            Feed("{\"Device\":\"Hawk\",\"Serial\":\"B2\"}"); // one stance only: page 6 ends the wizard
+            Thread.Sleep(300);
+            float[] xs = { 0.12f, -0.12f, -0.11f, 0.13f };
+            for (int page = 1; page <= 6; page++)
+            {
+                Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+                Pump(() => presenter.GetShowPage() == page);
+                var view = form.Controls[0].Controls[page];
+                if (page >= 3)
+                {
+                    var corner = (ExtDeviceCalibrationView)view;
+                    Feed($"{{\"Ball\":{{\"X\":{xs[page - 3]},\"Y\":-0.3}}}}");
+                    Pump(() => corner.ExtDeviceX == xs[page - 3]);
+                }
+                if (page == 3)
+                {
+                    var left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                    Raise(view, "btnLeft", "OnMouseDown", left);
+                    Raise(view, "btnLeft", "OnMouseUp", left);
+                }
+            }
+            Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+            Pump(() => File.Exists(file));
+
+            var info = new CalibrationInfo();
+            Assert.True(new CalibrationInfoRepository(file, new NullLogger()).Load(ref info));
+            var corners = info.GetConfig(true).CalibrationDeviceAndPhysical;
+            Assert.Equal(("Hawk", "B2"), (info.ExtDeviceName, info.ExtDeviceSN));
+            Assert.Equal(xs, new[] { corners.LeftTop, corners.RightTop, corners.RightBottom, corners.LeftBottom }.Select(c => c.Actual.X));
+            Assert.Equal((0.1f, -0.3f), (corners.LeftTop.Ideal.X, corners.LeftTop.Actual.Y));
+        });
+    }
+
+    [Fact]
+    public void NextOnTheDevicePageWithNothingSelectedShowsTheErrorAndStays()
+    {
+        Wizard((form, presenter, file) =>
+        {
+            Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+            Pump(() => presenter.GetShowPage() == 1);
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (WinForm box in Application.OpenForms.Cast<WinForm>().Where(f => f != form && f.Visible).ToList())
+                {
+                    shown = box.Text;
+                    box.Close();
+                }
+            };
+            timer.Start();
+            Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+            Pump(() => shown != null);
+            timer.Dispose();
+            Assert.Equal(1, presenter.GetShowPage());
+            Assert.True(form.Controls.Find("btnNext", true).Single().Enabled);
+        });
+    }
+}
