@@ -53,6 +53,16 @@ namespace CalibrationLE.Presenters.Pages
 
             _view.A4Clicked += OnA4Clicked;
             _view.LetterClicked += OnLetterClicked;
+
+            // Wired once here: the lambdas use the presenters Activate creates for each visit.
+            _view.EnlargeButtonMouseDown += (s, e) => { _presenterFieldOfView.StartDecrementing(); };
+            _view.EnlargeButtonMouseUp += (s, e) => { _presenterFieldOfView.Stop(); };
+            _view.ShrinkButtonMouseDown += (s, e) => { _presenterFieldOfView.StartIncrementing(); };
+            _view.ShrinkButtonMouseUp += (s, e) => { _presenterFieldOfView.Stop(); };
+            _view.ClockwiseButtonMouseDown += (s, e) => { _presenterPaperRotation.StartDecrementing(); };
+            _view.ClockwiseButtonMouseUp += (s, e) => { _presenterPaperRotation.Stop(); };
+            _view.CounterclockwiseButtonMouseDown += (s, e) => { _presenterPaperRotation.StartIncrementing(); };
+            _view.CounterclockwiseButtonMouseUp += (s, e) => { _presenterPaperRotation.Stop(); };
         }
 
         // 投映の枠を描くための長さ調整
@@ -106,12 +116,6 @@ namespace CalibrationLE.Presenters.Pages
             // 画角モデルの配線
             _modelFieldOfView = new NumericValueModel((int)(measureInfo.MainCamera.FieldOfView * FIELDOFVIEW_RATIO), 45, 350);
             _presenterFieldOfView = new NumericBehaviorPresenter(_modelFieldOfView, _logger);
-            // These lambdas are added on each Activate without removal, so repeated visits stack
-            // handlers.
-            _view.EnlargeButtonMouseDown += (s, e) => { _presenterFieldOfView.StartDecrementing(); };
-            _view.EnlargeButtonMouseUp += (s, e) => { _presenterFieldOfView.Stop(); };
-            _view.ShrinkButtonMouseDown += (s, e) => { _presenterFieldOfView.StartIncrementing(); };
-            _view.ShrinkButtonMouseUp += (s, e) => { _presenterFieldOfView.Stop(); };
             _modelFieldOfView.ValueChanged += OnModelFieldOfViewChanged;
             _view.FieldOfView = _modelFieldOfView.Value;
 
@@ -120,10 +124,6 @@ namespace CalibrationLE.Presenters.Pages
             int rotation = (int)(measureInfo.MainCamera.Rotation.Y * ROTATION_RATIO);
             _modelPaperRotation = new NumericValueModel(rotation, -256, 256);
             _presenterPaperRotation = new NumericBehaviorPresenter(_modelPaperRotation, _logger);
-            _view.ClockwiseButtonMouseDown += (s, e) => { _presenterPaperRotation.StartDecrementing(); };
-            _view.ClockwiseButtonMouseUp += (s, e) => { _presenterPaperRotation.Stop(); };
-            _view.CounterclockwiseButtonMouseDown += (s, e) => { _presenterPaperRotation.StartIncrementing(); };
-            _view.CounterclockwiseButtonMouseUp += (s, e) => { _presenterPaperRotation.Stop(); };
             _modelPaperRotation.ValueChanged += OnModelRotationChanged;
             _view.Rotation = _modelPaperRotation.Value;
 
