@@ -55,7 +55,8 @@ public class CalibrationTests
             new CalibrationInfoRepository(file, new NullLogger()), new NullLogger(), out CalibrationWizardPresenter presenter);
         try
         {
-            _ = presenter.InitializeAsync();
+            // Shown, as Application.Run raises it: the wizard initialises.
+            typeof(WinForm).GetMethod("OnShown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
             Pump(() => presenter.GetShowPage() == 0);
             steps(form, presenter, file);
         }
@@ -105,6 +106,24 @@ public class CalibrationTests
         });
     }
 
+    /// <summary>Does act and waits until the wizard shows a message box, which is then closed.</summary>
+    private static void Answering(WinForm form, Action act)
+    {
+        bool shown = false;
+        using var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (WinForm box in Application.OpenForms.Cast<WinForm>().Where(f => f != form && f.Visible).ToList())
+            {
+                shown = true;
+                box.Close();
+            }
+        };
+        timer.Start();
+        act();
+        Pump(() => shown);
+    }
+
     [Fact]
     public void NextOnTheDevicePageWithNothingSelectedShowsTheErrorAndStays()
     {
@@ -112,22 +131,26 @@ public class CalibrationTests
         {
             Raise(form, "btnNext", "OnClick", EventArgs.Empty);
             Pump(() => presenter.GetShowPage() == 1);
-            string shown = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (WinForm box in Application.OpenForms.Cast<WinForm>().Where(f => f != form && f.Visible).ToList())
-                {
-                    shown = box.Text;
-                    box.Close();
-                }
-            };
-            timer.Start();
-            Raise(form, "btnNext", "OnClick", EventArgs.Empty);
-            Pump(() => shown != null);
-            timer.Dispose();
+            Answering(form, () => Raise(form, "btnNext", "OnClick", EventArgs.Empty));
             Assert.Equal(1, presenter.GetShowPage());
             Assert.True(form.Controls.Find("btnNext", true).Single().Enabled);
+        });
+    }
+
+    [Fact]
+    public void DeviceGoneOnACornerPageShowsTheErrorAndGoesBackToTheProjectorPage()
+    {
+        Wizard((form, presenter, file) =>
+        {
+            Feed("{\"Device\":\"Hawk\",\"Serial\":\"C3\"}");
+            Thread.Sleep(300);
+            for (int page = 1; page <= 3; page++)
+            {
+                Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+                Pump(() => presenter.GetShowPage() == page);
+            }
+            Answering(form, () => Feed("{\"Device\":null,\"Serial\":\"C3\"}"));
+            Pump(() => presenter.GetShowPage() == 2);
         });
     }
 }

@@ -2,6 +2,7 @@
 // FssManager.Device) and for the device itself. What the device sees comes from the tester through
 // a loopback UDP feed, port ZENLANIX_FEED_PORT (default 50030), one JSON object per datagram:
 //   {"Device":"Falcon","Serial":"A1"}   a device is present
+//   {"Device":null,"Serial":"A1"}       it is gone: OnStatus Disconnect if it was connected
 //   {"Ball":{"X":0.1,"Y":0.4}}          a ball is placed: OnStatus BallLocked with its X/Y
 //   {"Ball":null}                       the ball is taken away: OnStatus BallSearch
 //   {"Shot":{"BallSpeed":60,...}}       a shot: the launch and club values of Result.Shot
@@ -168,12 +169,20 @@ namespace Zenlanix
                 {
                     string serial = message.GetProperty("Serial").GetString();
                     devices.RemoveAll(d => d.Serial == serial);
-                    devices.Add(new Device { DeviceType = type.GetString(), Serial = serial });
-                    return;
+                    if (type.ValueKind != JsonValueKind.Null)
+                    {
+                        devices.Add(new Device { DeviceType = type.GetString(), Serial = serial });
+                        return;
+                    }
+                    // The device is gone, and with it the connection to it.
+                    if (connected != serial)
+                        return;
+                    connected = null;
+                    status = new StatusArgs { Information = EnumStatus.Disconnect };
                 }
-                if (connected == null)
+                else if (connected == null)
                     return;
-                if (message.TryGetProperty("Ball", out JsonElement placed))
+                else if (message.TryGetProperty("Ball", out JsonElement placed))
                 {
                     ball = JsonSerializer.Deserialize<Point>(placed.GetRawText());
                     status = new StatusArgs { Information = ball == null ? EnumStatus.BallSearch : EnumStatus.BallLocked, Balls = new List<Point>() };
