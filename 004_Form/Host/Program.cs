@@ -81,6 +81,18 @@ namespace Host
 				c.MeasurementRightObject = Panel(c.gameObject, "TrajectoryRight");
 				c.BallObject = Prefab("Ball", typeof(MeshRenderer));
 			});
+			Add<Form.Shot.TrajectoryOld>("Shot TrajectoryOld", c =>
+			{
+				c.FrameObject = Child(c.gameObject, "Frame");
+				c.OriginObject = Child(c.gameObject, "Origin");
+				c.MeasurementLeftObject = Panel(c.gameObject, "TrajectoryLeft");
+				c.MeasurementRightObject = Panel(c.gameObject, "TrajectoryRight");
+				c.GolfBallPrefab = GolfBall();
+				// The ground the ball lands on: a box whose top lies a ball radius below the origin.
+				GameObject ground = Child(c.gameObject, "背景");
+				ground.transform.localPosition = new Vector3(0, -0.5f - 0.02135f, 0);
+				ground.AddComponent<BoxCollider>().size = new Vector3(2000, 1, 2000);
+			});
 			Add<Form.Shot.Animation>("Shot Animation", c =>
 			{
 				c.masterLineRendererPrefabBallPath = Path("Ball Path");
@@ -141,6 +153,23 @@ namespace Host
 				model.AddComponent<MeshRenderer>();
 			}
 			return prefab;
+		}
+
+		/// <summary>
+		/// The golf ball prefab of the simulated trajectory: a sphere of diameter 1 scaled to 42.7 mm, of
+		/// 45.9 g, with its trail and the Trajectory scripts (Physics first: Ball's Start uses its handles).
+		/// </summary>
+		private static GameObject GolfBall()
+		{
+			GameObject ball = Player.Asset(new GameObject("Golf Ball"));
+			ball.transform.localScale = Vector3.one * 0.0427f;
+			ball.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, Vector3.one);
+			ball.AddComponent<SphereCollider>();
+			ball.AddComponent<Rigidbody>().mass = 0.0459f;
+			ball.AddComponent<TrailRenderer>();
+			ball.AddComponent<Trajectory.Physics>();
+			ball.AddComponent<Trajectory.Ball>();
+			return ball;
 		}
 
 		/// <summary>
