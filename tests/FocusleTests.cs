@@ -99,4 +99,28 @@ public class FocusleTests
         Assert.Equal("219", shot.Measurements[EnumCategory.Carry].ToString());
         Assert.Equal(218.72f, shot.Measurements[EnumCategory.Carry].GetValue().Value, 2);
     }
+
+    [Fact]
+    public void HelperProcessStartsAndStopEndsIt()
+    {
+        string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "out", "Projection", "ProjectorManager.exe");
+        IProcessManager helper = new ProcessManagerFactory().CreateProcessManager(exe, null, 100);
+        using ManualResetEvent exited = new ManualResetEvent(false);
+        helper.OnExit += (sender, e) => exited.Set();
+
+        helper.Start();
+        helper.Stop();
+        Assert.True(exited.WaitOne(5000));
+        Assert.Throws<ProcessManagerFileNotFoundException>(() => new ProcessManagerFactory().CreateProcessManager(exe + ".missing"));
+    }
+
+    [Fact]
+    public void BothLanguageFilesLoad()
+    {
+        LanguageManager.Instance.CurrentLanguage = DispLanguageEnum.Japanese;
+        string japanese = LanguageManager.Instance.GetString("NEXT_BUTTON");
+        LanguageManager.Instance.CurrentLanguage = DispLanguageEnum.English;
+        Assert.DoesNotContain("[", japanese);
+        Assert.NotEqual(japanese, LanguageManager.Instance.GetString("NEXT_BUTTON"));
+    }
 }

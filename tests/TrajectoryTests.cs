@@ -14,13 +14,14 @@ public class TrajectoryOldTests
     [Fact]
     public void ShotFrameFliesTheBallAndShowsCarryAndRun()
     {
+        Transform view = Projector.Object("Shot TrajectoryOld").transform, origin = view.Find("Origin");
+        // An earlier shot's ball goes with the reset.
         Projector.Send("Reset", "{\"Standard\":false,\"Shot\":true}");
-        Projector.Until(() => Result.Manager.Instance.Shots().Count == 0);
+        Projector.Until(() => origin.childCount == 0);
         Projector.Send("Shot", "{\"Frames\":[],\"Trajectory\":{\"Balls\":[]},\"Measurements\":[" + string.Join(",",
             Measurement(201, 0, false), Measurement(1, 70, true), Measurement(2, 11, true), Measurement(3, 0, true), Measurement(4, 2700, true),
             Measurement(5, 0, true), Measurement(202, 0, false)) + "],\"Labels\":[{\"key\":1,\"value\":201},{\"key\":2,\"value\":202}]}");
 
-        Transform view = Projector.Object("Shot TrajectoryOld").transform, origin = view.Find("Origin");
         Projector.Until(() => origin.childCount == 1);
         for (int i = 0; i < 40 && !origin.GetChild(0).GetComponent<Rigidbody>().isKinematic; i++)
         {
