@@ -65,6 +65,10 @@ public class FocusleTests
             m => m.GetProperty("key").GetInt32(), m => m.GetProperty("value").GetProperty("Name").GetString() + "=" + m.GetProperty("value").GetProperty("Format").GetString());
         // Spin axis, total distance and ball speed (km/h) by default; carry and offline beside the trajectory.
         Assert.Equal(new Dictionary<int, string> { { 101, "Spin axis=6.3 L" }, { 102, "Total distance=215" }, { 103, "Ball speed=241.4" }, { 1, "Carry=201" }, { 2, "Offline=3.4 L" } }, labels);
+        // The next shot clears the shown one before it is shown, since the projector shows only a single kept shot.
+        shots.TestShot(Path.Combine(dir, "shot.json"));
+        Assert.True(Next(listener, "Reset").GetProperty("Shot").GetBoolean());
+        Next(listener, "Shot");
 
         Program.Stop(shots, mapping);
         Assert.True(Next(listener, "Reset").GetProperty("Shot").GetBoolean());

@@ -120,7 +120,12 @@ namespace FOCUSLE
                     else
                         mapping.HideStandard();
                 };
-                device.OnShot += (sender, e) => mapping.ShowShot(e, settings.VisibleItems);
+                device.OnShot += (sender, e) =>
+                {
+                    // ProjectorManager shows a shot only while it is the one it keeps: the shown one goes first.
+                    mapping.HideShot();
+                    mapping.ShowShot(e, settings.VisibleItems);
+                };
                 return (device, mapping);
             }
             catch (Exception)
