@@ -68,6 +68,31 @@ public class CalibrationTests
         }
     }
 
+    private static readonly float[] xs = { 0.12f, -0.12f, -0.11f, 0.13f };
+
+    /// <summary>Next from page 0 to the last corner page, a ball placed on each corner page.</summary>
+    private static void ToTheLastCorner(WinForm form, CalibrationWizardPresenter presenter)
+    {
+        for (int page = 1; page <= 6; page++)
+        {
+            Raise(form, "btnNext", "OnClick", EventArgs.Empty);
+            Pump(() => presenter.GetShowPage() == page);
+            var view = form.Controls[0].Controls[page];
+            if (page >= 3)
+            {
+                var corner = (ExtDeviceCalibrationView)view;
+                Feed($"{{\"Ball\":{{\"X\":{xs[page - 3]},\"Y\":-0.3}}}}");
+                Pump(() => corner.ExtDeviceX == xs[page - 3]);
+            }
+            if (page == 3)
+            {
+                var left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                Raise(view, "btnLeft", "OnMouseDown", left);
+                Raise(view, "btnLeft", "OnMouseUp", left);
+            }
+        }
+    }
+
     [Fact]
     public void NextThroughThePagesWithBallsPlacedSavesTheCornerPairs()
     {
@@ -75,25 +100,7 @@ public class CalibrationTests
         {
             Feed("{\"Device\":\"Hawk\",\"Serial\":\"B2\"}"); // one stance only: page 6 ends the wizard
             Thread.Sleep(300);
-            float[] xs = { 0.12f, -0.12f, -0.11f, 0.13f };
-            for (int page = 1; page <= 6; page++)
-            {
-                Raise(form, "btnNext", "OnClick", EventArgs.Empty);
-                Pump(() => presenter.GetShowPage() == page);
-                var view = form.Controls[0].Controls[page];
-                if (page >= 3)
-                {
-                    var corner = (ExtDeviceCalibrationView)view;
-                    Feed($"{{\"Ball\":{{\"X\":{xs[page - 3]},\"Y\":-0.3}}}}");
-                    Pump(() => corner.ExtDeviceX == xs[page - 3]);
-                }
-                if (page == 3)
-                {
-                    var left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
-                    Raise(view, "btnLeft", "OnMouseDown", left);
-                    Raise(view, "btnLeft", "OnMouseUp", left);
-                }
-            }
+            ToTheLastCorner(form, presenter);
             Raise(form, "btnNext", "OnClick", EventArgs.Empty);
             Pump(() => File.Exists(file));
 
@@ -106,22 +113,52 @@ public class CalibrationTests
         });
     }
 
-    /// <summary>Does act and waits until the wizard shows a message box, which is then closed.</summary>
-    private static void Answering(WinForm form, Action act)
+    /// <summary>
+    /// Does act and waits until the wizard shows a message box, and half a second more; each box is
+    /// closed. Returns how many were shown.
+    /// </summary>
+    private static int Answering(WinForm form, Action act)
     {
-        bool shown = false;
+        int shown = 0;
         using var timer = new System.Windows.Forms.Timer { Interval = 100 };
         timer.Tick += (s, e) =>
         {
             foreach (WinForm box in Application.OpenForms.Cast<WinForm>().Where(f => f != form && f.Visible).ToList())
             {
-                shown = true;
+                shown++;
                 box.Close();
             }
         };
         timer.Start();
         act();
-        Pump(() => shown);
+        Pump(() => shown > 0);
+        for (int i = 0; i < 50; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        return shown;
+    }
+
+    [Fact]
+    public void SaveFailingAfterTheFirstOfTwoStancesShowsTheErrorAndAsksNoMore()
+    {
+        Wizard((form, presenter, file) =>
+        {
+            Directory.CreateDirectory(file); // calibration.json can't be written in its place
+            try
+            {
+                Feed("{\"Device\":\"Falcon\",\"Serial\":\"D4\"}"); // two stances: page 6 saves and asks
+                Thread.Sleep(300);
+                ToTheLastCorner(form, presenter);
+                Assert.Equal(1, Answering(form, () => Raise(form, "btnNext", "OnClick", EventArgs.Empty)));
+                Assert.Equal(6, presenter.GetShowPage());
+            }
+            finally
+            {
+                Directory.Delete(file);
+            }
+        });
     }
 
     [Fact]

@@ -34,6 +34,7 @@ namespace CalibrationLE.Presenter
         private readonly IExtDevice _extDevice;
         private readonly List<IPagePresenter> _pagePresenters;
         private bool _isSafeToClose;
+        private bool _isClosing;
         private CalibrationParam _calibrationParam;
         private readonly bool _dev;
 
@@ -149,6 +150,12 @@ namespace CalibrationLE.Presenter
             if (!_isSafeToClose)
             {
                 e.Cancel = true;
+                // A close request while shutting down is cancelled too, so the shutdown runs once.
+                if (_isClosing)
+                {
+                    return;
+                }
+                _isClosing = true;
                 await TerminateAsync();
 
                 _isSafeToClose = true;
@@ -243,9 +250,12 @@ namespace CalibrationLE.Presenter
                     {
                         _logger.Error("CalibrationLE.Presenter.CalibrationWizardPresenter.OnNext,Failed to save the calibration file");
                         _view.ShowError(LanguageManager.Instance.GetString("CALIB_CALIBFILE_SAVEFAILED"));
-                        // Closing the wizard does not stop this handler: the opposite-stance
-                        // question is still asked after the close request.
+                        // The wizard closes here as on Quit below, without the opposite-stance
+                        // question.
+                        _extDevice.OnDisconnect -= OnDeviceDisconnect;
+                        _pagePresenters[_currentPageIndex].Deactivate();
                         _view.CloseWizard();
+                        return;
                     }
                     else
                     {

@@ -71,6 +71,12 @@ namespace CalibrationLE.Presenters.Pages
             // Explanation images advance every 3 seconds while the page is active.
             _imageCycleTimer = new Timer() { Interval = 3000 };
             _imageCycleTimer.Tick += OnTimerTick;
+
+            // Wired once here: the lambdas use the presenters Activate creates for each visit.
+            _view.MoveUpButtonMouseUp += (s, e) => { _presenterBallZPos.Stop(); };
+            _view.MoveDownButtonMouseUp += (s, e) => { _presenterBallZPos.Stop(); };
+            _view.MoveLeftButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
+            _view.MoveRightButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
         }
 
         #region イベントハンドラーなど
@@ -214,13 +220,9 @@ namespace CalibrationLE.Presenters.Pages
 
             _view.MoveUpButtonMouseDown -= OnUpButtonMouseDown;
             _view.MoveUpButtonMouseDown += OnUpButtonMouseDown;
-            // These lambdas are added on every Activate and are never removed, so repeated
-            // activations stack extra Stop calls.
-            _view.MoveUpButtonMouseUp += (s, e) => { _presenterBallZPos.Stop(); };
 
             _view.MoveDownButtonMouseDown -= OnDownButtonMouseDown;
             _view.MoveDownButtonMouseDown += OnDownButtonMouseDown;
-            _view.MoveDownButtonMouseUp += (s, e) => { _presenterBallZPos.Stop(); };
 
             // Both handlers are removed from both buttons because the left/right mapping can swap
             // between activations.
@@ -233,16 +235,12 @@ namespace CalibrationLE.Presenters.Pages
             if (!_srcConfiguration.Equipment.LeftOrigin)
             {
                 _view.MoveLeftButtonMouseDown += OnLeftButtonMouseDown;
-                _view.MoveLeftButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
                 _view.MoveRightButtonMouseDown += OnRightButtonMouseDown;
-                _view.MoveRightButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
             }
             else
             {
                 _view.MoveLeftButtonMouseDown += OnRightButtonMouseDown;
-                _view.MoveLeftButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
                 _view.MoveRightButtonMouseDown += OnLeftButtonMouseDown;
-                _view.MoveRightButtonMouseUp += (s, e) => { _presenterBallXPos.Stop(); };
             }           
 
             //---------------------------------------
