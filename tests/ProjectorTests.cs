@@ -169,6 +169,22 @@ public class ProjectorFrameTests
     }
 
     [Fact]
+    public void LogLineThatCannotBeSentLeavesTheLoggerUsable()
+    {
+        Transfer.Manager transfer = Transfer.Manager.Instance;
+        using var log = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        log.Client.ReceiveTimeout = 5000;
+        // Port 0 takes no datagram: the send fails when it completes.
+        transfer.Initialize("127.0.0.1", 0, Transfer.Logging.Level.Information);
+        transfer.Output(Transfer.Logging.Level.Error, "lost");
+        Assert.True(System.Threading.Tasks.Task.Run(() => transfer.Initialize("127.0.0.1", ((IPEndPoint)log.Client.LocalEndPoint).Port, Transfer.Logging.Level.Information)).Wait(5000));
+        transfer.Output(Transfer.Logging.Level.Error, "sent");
+        IPEndPoint from = null;
+        Assert.EndsWith(",2,sent\x03", Encoding.UTF8.GetString(log.Receive(ref from)));
+        transfer.Initialize(Configuration.TransferAddress, Configuration.TransferPort, Configuration.TransferLevel);
+    }
+
+    [Fact]
     public void ProgramStartsAndEndsOnQuit()
     {
         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "out", "Projection", "ProjectorManager.exe");

@@ -251,6 +251,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
+		public void StopAllCoroutines() => Player.StopCoroutines(this);
+
 		internal override void Copied()
 		{
 			_awoken = false;

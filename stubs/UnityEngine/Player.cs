@@ -137,6 +137,8 @@ namespace UnityEngine
 			return new Coroutine();
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner) => _routines.RemoveAll(routine => routine.Owner == owner);
+
 		/// <summary>Runs the routine to its next yield; false when it has ended.</summary>
 		private static bool Advance(Routine routine)
 		{

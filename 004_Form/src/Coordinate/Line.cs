@@ -18,14 +18,14 @@ namespace Coordinate
         }
 
         /// <summary>
-        /// The copy refers to the same Start and End objects, so changing a coordinate on it also
-        /// changes the source line.
+        /// The copy gets its own Start and End, so changing a coordinate on it leaves the source
+        /// line unchanged.
         /// </summary>
         public virtual Line Clone()
         {
             Line result = (Line)this.MemberwiseClone();
-            result.Start = Start;
-            result.End = End;
+            result.Start = Start.Clone();
+            result.End = End.Clone();
             return result;
         }
     }

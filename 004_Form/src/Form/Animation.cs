@@ -372,6 +372,9 @@ namespace Form
                 {
                     base.OnDestroy();
 
+                    // The replay sequence would otherwise go on and call Draw on this destroyed
+                    // component.
+                    _sequence.Kill();
                     OnClear();
                 }
                 catch (System.Exception e)

@@ -53,7 +53,7 @@ namespace Setting
             if (System.IO.File.Exists(path) == false)
                 throw new Exception("No file (" + path + ")");
 
-            using (var stream = new System.IO.FileStream(path, System.IO.FileMode.Open))
+            using (var stream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 // The file wraps the settings in Tool.Package; Data is unwrapped and cloned before
                 // it is stored.

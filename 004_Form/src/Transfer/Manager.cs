@@ -29,8 +29,15 @@ namespace Transfer
             lock (_async_communication)
             {
                 var buffer = (UdpClient)result.AsyncState;
-                // EndSend must be called once per BeginSend, before the next send starts.
-                buffer.EndSend(result);
+                // EndSend must be called once per BeginSend, before the next send starts. A failed
+                // send loses only its line: the queue still drains and idle is still signalled.
+                try
+                {
+                    buffer.EndSend(result);
+                }
+                catch (System.Exception)
+                {
+                }
 
                 if (_buffers.Count > 0)
                 {
@@ -92,12 +99,13 @@ namespace Transfer
         {
             while (!_complete.WaitOne(1000))
                 ;
-            // WaitOne on the auto-reset event consumed the signal; set it again so later waits do
-            // not block.
-            _complete.Set();
 
             lock (_async_communication)
             {
+                // WaitOne on the auto-reset event consumed the signal; set it again so later waits
+                // do not block. Set under the lock, so no send can start before the socket closes.
+                _complete.Set();
+
                 if (_client == null)
                     return;
 

@@ -197,8 +197,10 @@ namespace Form.Shot
 				float delay = 0.0f;
 				foreach (KeyValuePair<double, Result.Ball> ball in shot.Trajectory.Balls)
 				{
-					// Each wait is the key gap of the previous two points; keys 0, 0.1, 0.3 give
-					// waits 0, 0, 0.1.
+					// Each wait is the key gap from the previous point to this one; keys 0, 0.1,
+					// 0.3 give waits 0, 0.1, 0.2.
+					delay = (float)(ball.Key - last_elapsed);
+					last_elapsed = (float)ball.Key;
 					yield return new WaitForSeconds(delay);
 					try
 					{
@@ -211,9 +213,6 @@ namespace Form.Shot
 							// recorded point.
 							_boll.transform.localPosition = new Vector3((float)ball.Value.Location.X * direction_x, _boll.transform.localPosition.y, (float)ball.Value.Location.Z * direction_z);
 							manager_transfer.Output(Transfer.Logging.Level.Debug, title + "," + postscript);
-
-							delay = (float)(ball.Key - last_elapsed);
-							last_elapsed = (float)ball.Key;
 						}
 					}
 					catch (Exception e)
@@ -293,6 +292,8 @@ namespace Form.Shot
 				}
 
 				postscript = "StartCoroutine():Moving()";
+				// The previous flight stops, so only this one moves the new ball.
+				StopAllCoroutines();
 				StartCoroutine(Moving());
 			}
 			catch (Exception e)
