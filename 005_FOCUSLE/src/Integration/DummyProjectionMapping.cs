@@ -54,7 +54,7 @@ namespace FOCUSLE.Integration
             if (exception_flag)
                 throw new ApplicationException("an error occurs");
 
-            circle_displayed = true;
+            circle_displayed = false;
         }
 
         public void HideRectangle()

@@ -73,9 +73,9 @@ namespace FOCUSLE.Model
             else
                 result.Measurements[EnumCategory.FaceToTarget] = new AngleOpenCloseQuantity(setting.AngleSetting, AngleUnit.Degree, fss_shot.FaceAngle);
 
-            // Smash is ball speed over club speed, e.g. 70 / 46.7 is about 1.5. A zero club speed
-            // is not guarded here.
-            if (fss_shot.BallSpeed == float.MaxValue || fss_shot.ClubSpeed == float.MaxValue)
+            // Smash is ball speed over club speed, e.g. 70 / 46.7 is about 1.5. It is unmeasured
+            // when club speed is zero or shown as unmeasured below (above 100 m/s).
+            if (fss_shot.BallSpeed == float.MaxValue || fss_shot.ClubSpeed == 0f || fss_shot.ClubSpeed > 100f)
                 result.Measurements[EnumCategory.SmashFactor] = new Quantity(2);
             else
                 result.Measurements[EnumCategory.SmashFactor] = new Quantity(2, fss_shot.BallSpeed / fss_shot.ClubSpeed);
