@@ -140,6 +140,14 @@ public class WrapperTests
 		Assert.Equal(0, centre.Z, 4);
 	}
 
+	[Fact]
+	public void TrajectoryAssignedFromItselfKeepsItsBalls()
+	{
+		Direct.Result.Trajectory trajectory = new Direct.Result.Trajectory();
+		trajectory.Balls[0.5f] = new Direct.Result.Ball();
+		Assert.Single(trajectory.op_Assign(trajectory).Balls);
+	}
+
 	static Direct.Point Crossing(float[,] p)
 	{
 		// Diagonals LeftTop-RightBottom and RightTop-LeftBottom.

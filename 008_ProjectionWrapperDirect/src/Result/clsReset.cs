@@ -866,15 +866,16 @@ namespace Projection.WrapperDirect.Result
 
         private void Update(Trajectory origin)
         {
+            System.Collections.Generic.SortedDictionary<float, Ball> c;
+            // Same sharing as Clone: origin and this refer to the same Ball objects after the
+            // copy. The copy is made first, so origin's samples survive the Clear below even when
+            // origin is this or shares its dictionary.
+            c = new System.Collections.Generic.SortedDictionary<float, Ball>(origin.balls);
+
             // The old dictionary is emptied before it is replaced, so a reference taken earlier
             // through Balls ends up empty instead of holding the old samples.
             this.balls.Clear();
-
-            System.Collections.Generic.SortedDictionary<float, Ball> c;
-            c = origin.balls;
-            // Same sharing as Clone: origin and this refer to the same Ball objects after the
-            // copy.
-            this.balls = new System.Collections.Generic.SortedDictionary<float, Ball>(c);
+            this.balls = c;
         }
 
         #region " IDisposable support "

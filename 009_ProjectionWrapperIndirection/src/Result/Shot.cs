@@ -127,8 +127,8 @@ namespace Projection.WrapperIndirection.Result
 		}
 
 		/// <summary>
-		/// Needs origin and its Ball, Frames, Measurements, Labels and Trajectory non-null. Origin
-		/// must not be this: the clears would empty its dictionaries before the copy.
+		/// Needs origin and its Ball, Frames, Measurements, Labels and Trajectory non-null. The
+		/// dictionaries are copied before the clears, so origin may be this.
 		/// </summary>
 		private void Update(Shot origin)
 		{
@@ -138,11 +138,13 @@ namespace Projection.WrapperIndirection.Result
 			this.ClubColor = origin.ClubColor;
 			this.Ball = origin.Ball.Clone();
 			this.Frames = new List<Frame>(origin.Frames);
+			var measurements = new Dictionary<Measurement.EnumCategory, float>(origin.Measurements);
+			var labels = new Dictionary<Label.EnumCategory, Label>(origin.Labels);
 			// Clear empties the old dictionary for any other holder of it.
 			this.Measurements.Clear();
-			this.Measurements = new Dictionary<Measurement.EnumCategory, float>(origin.Measurements);
+			this.Measurements = measurements;
 			this.Labels.Clear();
-			this.Labels = new Dictionary<Label.EnumCategory, Label>(origin.Labels);
+			this.Labels = labels;
 			this.Trajectory = origin.Trajectory.Clone();
 			this.ShowClubPath = origin.ShowClubPath;
 			this.ShowFace = origin.ShowFace;

@@ -46,12 +46,14 @@ namespace Projection.WrapperIndirection.Result
 
         void Update(Trajectory origin)
         {
-            // Empties the current dictionary before a new copy replaces it, and any caller still
+            // The copy is made first, so origin's balls survive the Clear even when origin is this
+            // or shares its dictionary.
+            SortedDictionary<float, Ball> sortedDictionary = new SortedDictionary<float, Ball>(origin.m_balls);
+
+            // Empties the current dictionary before the new copy replaces it, and any caller still
             // holding it through Balls sees it empty. Throws if Balls was set to null.
             this.m_balls.Clear();
-
-            SortedDictionary<float, Ball> sortedDictionary = origin.m_balls;
-            this.m_balls = new SortedDictionary<float, Ball>(sortedDictionary);
+            this.m_balls = sortedDictionary;
         }
 
         protected virtual void Dispose(bool Dispose)
