@@ -5,7 +5,7 @@ using FSS;
 namespace BallFlight
 {
 /// <summary>
-/// Integrates the flight in feet and ft/s and writes samples into ak in meters. state and the
+/// Integrates the flight in feet and ft/s and writes the samples in meters. state and the
 /// scratch arrays use indices 1..7 and ignore index 0. Indices 1..3 hold forward, vertical and
 /// lateral velocity, 4..6 the matching positions, and 7 the air path length.
 /// </summary>
@@ -81,21 +81,21 @@ internal class BallTrajectory : TrajectoryModelBase
 
     private double MassPounds
     {
-        get { return base.D().Mass * 2.20462; }
+        get { return base.Properties().Mass * 2.20462; }
     }
 
     private double CrossSectionArea
     {
         get
         {
-            double diameterFeet = base.D().Diameter * 3.2808399;
+            double diameterFeet = base.Properties().Diameter * 3.2808399;
             return Pi * (diameterFeet * diameterFeet) / 4.0;
         }
     }
 
     private double MomentOfInertia
     {
-        get { return 0.4 * base.D().Mass * base.D().Diameter * base.D().Diameter / 4.0; }
+        get { return 0.4 * base.Properties().Mass * base.Properties().Diameter * base.Properties().Diameter / 4.0; }
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ internal class BallTrajectory : TrajectoryModelBase
 
     private double AirDensityImperial()
     {
-        return base.b() * 0.062427961;
+        return base.AirDensity() * 0.062427961;
     }
 
     /// <summary>
@@ -144,16 +144,16 @@ internal class BallTrajectory : TrajectoryModelBase
     /// <summary>
     /// Inputs are a start point in meters, speed in mph, angles in degrees and spin in rpm. It
     /// always returns true. Without bounce, the run stops at the sample cap or once height falls to
-    /// ao. With bounce, a touchdown sample and the roll samples are appended. In both cases ak is
-    /// finally trimmed to the samples written.
+    /// stopHeight. With bounce, a touchdown sample and the roll samples are appended. In both cases
+    /// samples is finally trimmed to the samples written.
     /// </summary>
     private bool SimulateFlight(double startXMeters, double startYMeters, double startZMeters, double ballSpeedMph, double launchAngle, double azimuth, double spinRpm, double spinAxis, bool includeBounce, ref double carry, ref double total)
     {
         carry = 0.0;
         total = 0.0;
-        // The limit is min(an, 2000), so writes never pass the end of ak, which
-        // CalculateTrajectory sizes to an.
-        int sampleLimit = ((an > 2000) ? 2000 : an);
+        // The limit is min(sampleCapacity, 2000), so writes never pass the end of samples, which
+        // CalculateTrajectory sizes to sampleCapacity.
+        int sampleLimit = ((sampleCapacity > 2000) ? 2000 : sampleCapacity);
         int sampleCount = 0;
         // surfaceSpeed feeds spinRatio, which reaches Math.Log in both coefficient formulas. Zero
         // spin would give log(0), so spin is floored at 1 rpm.
@@ -171,9 +171,9 @@ internal class BallTrajectory : TrajectoryModelBase
         double stepTime = 0.0;
         // Wind is split into horizontal x and z parts only and scaled by the FeetPerMeter factor.
         // It never has a vertical component.
-        double windX = aj.A() * Math.Cos(aj.bk() * 3.141592653589793 / 180.0) * 3.2808399;
-        double windZ = aj.A() * Math.Sin(aj.bk() * 3.141592653589793 / 180.0) * 3.2808399;
-        double diameterFeet = base.D().Diameter / 2.0 * 2.0 * 3.2808399;
+        double windX = airEnvironment.WindSpeed() * Math.Cos(airEnvironment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
+        double windZ = airEnvironment.WindSpeed() * Math.Sin(airEnvironment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
+        double diameterFeet = base.Properties().Diameter / 2.0 * 2.0 * 3.2808399;
         double spinRps = spinRpm / 60.0;
         // The rim speed is π·d·n in ft/s. A 0.14 ft ball at 3000 rpm gives π × 0.14 × 50 ≈ 22.0
         // ft/s.
@@ -195,23 +195,23 @@ internal class BallTrajectory : TrajectoryModelBase
         state[6] = startX;
         state[7] = 0.0;
         // state[7] is 0 here, so spin starts at spinRpm.
-        double spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+        double spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Properties().Diameter / 2.0));
         double time = 0.0;
         sampleIndex = 0;
-        ak[sampleIndex].Time_seconds = time;
-        ak[sampleIndex].X_meters = 0.304799999536704 * state[6];
-        ak[sampleIndex].Y_meters = 0.304799999536704 * state[5];
-        ak[sampleIndex].Z_meters = 0.304799999536704 * state[4];
+        samples[sampleIndex].Time_seconds = time;
+        samples[sampleIndex].X_meters = 0.304799999536704 * state[6];
+        samples[sampleIndex].Y_meters = 0.304799999536704 * state[5];
+        samples[sampleIndex].Z_meters = 0.304799999536704 * state[4];
         double vx = state[3];
         double vy = state[2];
         double vz = state[1];
         this.RotateAboutVertical(azimuth, ref vz, ref vy, ref vx);
-        ak[sampleIndex].Vx_mps = MetersPerFoot * vx;
-        ak[sampleIndex].Vy_mps = MetersPerFoot * vy;
-        ak[sampleIndex].Vz_mps = MetersPerFoot * vz;
+        samples[sampleIndex].Vx_mps = MetersPerFoot * vx;
+        samples[sampleIndex].Vy_mps = MetersPerFoot * vy;
+        samples[sampleIndex].Vz_mps = MetersPerFoot * vz;
         // The ushort cast drops the fraction. Spin must stay within 0..65535.
-        ak[sampleIndex].Spin_revminute = (ushort)spin;
-        ak[sampleIndex].Index = sampleIndex;
+        samples[sampleIndex].Spin_revminute = (ushort)spin;
+        samples[sampleIndex].Index = sampleIndex;
         sampleIndex++;
         bool landed = false;
         bool running = true;
@@ -234,8 +234,8 @@ internal class BallTrajectory : TrajectoryModelBase
             {
                 previousState[k] = state[k];
             }
-            this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.D().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
-            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+            this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Properties().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
+            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Properties().Diameter / 2.0));
             // Only the offset from the launch point is rotated, so azimuth pivots the path about
             // the start point rather than the origin.
             double offsetZ = state[4] - startZ;
@@ -245,26 +245,26 @@ internal class BallTrajectory : TrajectoryModelBase
             offsetZ += startZ;
             offsetY += startY;
             offsetX += startX;
-            ak[sampleIndex].Time_seconds = time;
-            ak[sampleIndex].X_meters = MetersPerFoot * offsetX;
-            ak[sampleIndex].Y_meters = MetersPerFoot * offsetY;
-            ak[sampleIndex].Z_meters = MetersPerFoot * offsetZ;
+            samples[sampleIndex].Time_seconds = time;
+            samples[sampleIndex].X_meters = MetersPerFoot * offsetX;
+            samples[sampleIndex].Y_meters = MetersPerFoot * offsetY;
+            samples[sampleIndex].Z_meters = MetersPerFoot * offsetZ;
             vx = state[3];
             vy = state[2];
             vz = state[1];
             this.RotateAboutVertical(azimuth, ref vz, ref vy, ref vx);
-            ak[sampleIndex].Vx_mps = MetersPerFoot * vx;
-            ak[sampleIndex].Vy_mps = MetersPerFoot * vy;
-            ak[sampleIndex].Vz_mps = MetersPerFoot * vz;
-            ak[sampleIndex].Index = sampleIndex;
+            samples[sampleIndex].Vx_mps = MetersPerFoot * vx;
+            samples[sampleIndex].Vy_mps = MetersPerFoot * vy;
+            samples[sampleIndex].Vz_mps = MetersPerFoot * vz;
+            samples[sampleIndex].Index = sampleIndex;
             // Apex: the vertical speed turns from ≥ 0 to ≤ 0. A previous converted sample is
             // required, so sample 0 is never compared.
-            if (sampleIndex > 1 && ak[sampleIndex].Vy_mps <= 0.0 && ak[sampleIndex - 1].Vy_mps >= 0.0)
+            if (sampleIndex > 1 && samples[sampleIndex].Vy_mps <= 0.0 && samples[sampleIndex - 1].Vy_mps >= 0.0)
             {
-                al = ak[sampleIndex];
+                apex = samples[sampleIndex];
             }
-            ak[sampleIndex].Spin_revminute = (ushort)spin;
-            FSS.BallPosition ballPosition = ak[sampleIndex];
+            samples[sampleIndex].Spin_revminute = (ushort)spin;
+            FSS.BallPosition ballPosition = samples[sampleIndex];
             // Carry is taken from the first sample at or below ground while descending. It is
             // measured from the origin in X and Z. landed keeps it from being reset later.
             if (!landed && ballPosition.Y_meters <= 0.0 && ballPosition.Vy_mps < 0.0)
@@ -272,18 +272,18 @@ internal class BallTrajectory : TrajectoryModelBase
                 carry = System.Math.Sqrt(ballPosition.Z_meters * ballPosition.Z_meters + ballPosition.X_meters * ballPosition.X_meters);
                 total = carry;
                 landed = true;
-                am = ballPosition;
+                landing = ballPosition;
             }
             sampleIndex++;
             // With bounce the flight runs while the ball is still rising or above ground. Without
-            // bounce it runs while height stays above ao. Both stop at the cap.
+            // bounce it runs while height stays above stopHeight. Both stop at the cap.
             if (includeBounce)
             {
                 running = (state[2] > 0.0 || state[5] > 0.0) && sampleIndex < sampleLimit;
             }
             else
             {
-                running = sampleIndex < sampleLimit && ballPosition.Y_meters > ao;
+                running = sampleIndex < sampleLimit && ballPosition.Y_meters > stopHeight;
             }
         }
         sampleCount = sampleIndex;
@@ -307,22 +307,22 @@ internal class BallTrajectory : TrajectoryModelBase
                 {
                     state[m] = previousState[m];
                 }
-                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.D().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, groundStep, time, ref state);
+                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Properties().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, groundStep, time, ref state);
             }
-            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Properties().Diameter / 2.0));
             double posZ = state[4];
             double posY = state[5];
             double posX = state[6];
             this.RotateAboutVertical(azimuth, ref posZ, ref posY, ref posX);
-            ak[sampleIndex].Time_seconds = time;
-            ak[sampleIndex].X_meters = MetersPerFoot * posX;
-            ak[sampleIndex].Y_meters = MetersPerFoot * posY;
-            ak[sampleIndex].Z_meters = MetersPerFoot * posZ;
-            ak[sampleIndex].Spin_revminute = (ushort)spin;
-            ak[sampleIndex].Vx_mps = state[3] * MetersPerFoot;
-            ak[sampleIndex].Vy_mps = state[2] * MetersPerFoot;
-            ak[sampleIndex].Vz_mps = state[1] * MetersPerFoot;
-            ak[sampleIndex].Index = sampleIndex;
+            samples[sampleIndex].Time_seconds = time;
+            samples[sampleIndex].X_meters = MetersPerFoot * posX;
+            samples[sampleIndex].Y_meters = MetersPerFoot * posY;
+            samples[sampleIndex].Z_meters = MetersPerFoot * posZ;
+            samples[sampleIndex].Spin_revminute = (ushort)spin;
+            samples[sampleIndex].Vx_mps = state[3] * MetersPerFoot;
+            samples[sampleIndex].Vy_mps = state[2] * MetersPerFoot;
+            samples[sampleIndex].Vz_mps = state[1] * MetersPerFoot;
+            samples[sampleIndex].Index = sampleIndex;
             sampleIndex++;
             // Carry is replaced by the forward position at touchdown, in meters.
             carry = MetersPerFoot * state[4];
@@ -341,19 +341,19 @@ internal class BallTrajectory : TrajectoryModelBase
             // first.
             while (sampleIndex < sampleLimit && sourceIndex < bounceSamples)
             {
-                posZ = ak[sourceIndex].X_meters;
-                posY = ak[sourceIndex].Y_meters;
-                posX = ak[sourceIndex].Z_meters;
+                posZ = samples[sourceIndex].X_meters;
+                posY = samples[sourceIndex].Y_meters;
+                posX = samples[sourceIndex].Z_meters;
                 this.RotateAboutVertical(azimuth, ref posZ, ref posY, ref posX);
-                ak[sampleIndex].Time_seconds = ak[sourceIndex].Time_seconds;
-                ak[sampleIndex].X_meters = posX;
-                ak[sampleIndex].Y_meters = posY;
-                ak[sampleIndex].Z_meters = posZ;
-                ak[sampleIndex].Index = sampleIndex;
+                samples[sampleIndex].Time_seconds = samples[sourceIndex].Time_seconds;
+                samples[sampleIndex].X_meters = posX;
+                samples[sampleIndex].Y_meters = posY;
+                samples[sampleIndex].Z_meters = posZ;
+                samples[sampleIndex].Index = sampleIndex;
                 sampleIndex++;
                 sourceIndex++;
             }
-            total = ak[sampleIndex - 1].X_meters;
+            total = samples[sampleIndex - 1].X_meters;
             // Distances below 0 or above 500 m are reported as 0.
             if (carry < 0.0 || carry > 500.0)
             {
@@ -365,14 +365,14 @@ internal class BallTrajectory : TrajectoryModelBase
             }
             sampleCount = sampleIndex;
         }
-        // ak is replaced by an array holding only the written samples, so its length equals the
+        // samples is replaced by an array holding only the written ones, so its length equals the
         // sample count.
         FSS.BallPosition[] result = new FSS.BallPosition[sampleCount];
         for (int n = 0; n < sampleCount; n++)
         {
-            result[n] = ak[n];
+            result[n] = samples[n];
         }
-        ak = result;
+        samples = result;
         return true;
     }
 
@@ -460,8 +460,8 @@ internal class BallTrajectory : TrajectoryModelBase
         double frictionAngle = 0.0;
         double restitution = 0.0;
 
-        // Only the velocity.A(1) part is kept, reversed and halved. An A(1) of −20 becomes 10.
-        Vector4 reboundVelocity = new Vector4(0.0, (0.0 - velocity.A(1)) * 0.5, 0.0, 0.0);
+        // Only the velocity.Get(1) part is kept, reversed and halved. A value of −20 becomes 10.
+        Vector4 reboundVelocity = new Vector4(0.0, (0.0 - velocity.Get(1)) * 0.5, 0.0, 0.0);
         Vector4 surfaceVelocity = new Vector4(0.0, 0.0, 0.0, 0.0);
 
         velocity = reboundVelocity + surfaceVelocity;
@@ -469,29 +469,29 @@ internal class BallTrajectory : TrajectoryModelBase
         if (useImpactAngle)
         {
             velocity = reboundVelocity + surfaceVelocity;
-            frictionAngle = (26.7 + 0.3 * (velocity.Length * Math.Cos(Math.Atan(velocity.A(1) / surfaceVelocity.Length)) - 75.0)) * RadiansPerDegree;
+            frictionAngle = (26.7 + 0.3 * (velocity.Length * Math.Cos(Math.Atan(velocity.Get(1) / surfaceVelocity.Length)) - 75.0)) * RadiansPerDegree;
             // Restitution is 0.24 at 54.5 and drops 0.003 per unit above that, so 64.5 gives 0.21.
-            restitution = 0.24 - 0.003 * (velocity.Length * Math.Sin(Math.Atan(velocity.A(1) / surfaceVelocity.Length)) - 54.5);
+            restitution = 0.24 - 0.003 * (velocity.Length * Math.Sin(Math.Atan(velocity.Get(1) / surfaceVelocity.Length)) - 54.5);
         }
         else
         {
             frictionAngle = 0.3839724354387525;
-            restitution = 0.24 - 0.003 * (velocity.Length * Math.Sin(Math.Atan(velocity.A(1) / surfaceVelocity.Length)) - 54.5);
+            restitution = 0.24 - 0.003 * (velocity.Length * Math.Sin(Math.Atan(velocity.Get(1) / surfaceVelocity.Length)) - 54.5);
         }
 
-        double heading = Math.Atan(velocity.A(2) / velocity.A(0));
+        double heading = Math.Atan(velocity.Get(2) / velocity.Get(0));
 
         Matrix4 tiltMatrix = new Matrix4(new Vector4(Math.Cos(frictionAngle), Math.Sin(frictionAngle), 0.0, 0.0), new Vector4(0.0 - Math.Sin(frictionAngle), Math.Cos(frictionAngle), 0.0, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0), null);
 
         Matrix4 headingMatrix = new Matrix4(new Vector4(Math.Cos(heading), 0.0, Math.Sin(heading), 0.0), new Vector4(0.0, 1.0, 0.0, 0.0), new Vector4(0.0 - Math.Sin(heading), 0.0, Math.Cos(heading), 0.0), null);
 
-        Matrix4 tiltInverse = tiltMatrix.a();
-        Matrix4 headingInverse = headingMatrix.a();
+        Matrix4 tiltInverse = tiltMatrix.Inverse();
+        Matrix4 headingInverse = headingMatrix.Inverse();
 
         Vector4 localVelocity = tiltInverse * headingInverse * velocity;
         // Rolling without slip for a solid sphere: the tangential speed becomes 5/7 of the
         // incoming speed minus 2/7·r·ω. The normal part is scaled by −restitution.
-        Vector4 reboundLocal = new Vector4((0.0 - 0.2857142857142857) * (base.D().Diameter / 2.0) * spin.A(2) + 0.7142857142857143 * localVelocity.A(0), (0.0 - restitution) * localVelocity.A(1), 0.0, 0.0);
+        Vector4 reboundLocal = new Vector4((0.0 - 0.2857142857142857) * (base.Properties().Diameter / 2.0) * spin.Get(2) + 0.7142857142857143 * localVelocity.Get(0), (0.0 - restitution) * localVelocity.Get(1), 0.0, 0.0);
 
         // Going back to world coordinates applies the two rotations in reverse order to the
         // inverses used above.
@@ -500,13 +500,13 @@ internal class BallTrajectory : TrajectoryModelBase
         velocity = toWorld * reboundLocal;
 
         // Spin is reset to match rolling, ω = −v / r.
-        Vector4 localSpin = new Vector4(0.0, 0.0, (0.0 - velocity.A(0)) / (base.D().Diameter / 2.0), 0.0);
+        Vector4 localSpin = new Vector4(0.0, 0.0, (0.0 - velocity.Get(0)) / (base.Properties().Diameter / 2.0), 0.0);
 
         spin = toWorld * localSpin;
 
-        position.A(1, 0.0);
+        position.Set(1, 0.0);
         int index = startIndex;
-        while (position.A(1) >= 0.0 && time < 20.0 && index < maxSamples)
+        while (position.Get(1) >= 0.0 && time < 20.0 && index < maxSamples)
         {
             this.SimulateRollStep(ref time, ref position, ref velocity, ref spin, index, ref ballModel, ref environment, ref wind, useImpactAngle);
 
@@ -524,9 +524,9 @@ internal class BallTrajectory : TrajectoryModelBase
     private void SimulateRollStep(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, int index, ref Vector4 ballModel, ref Vector4 environment, ref Vector4 wind, bool useImpactAngle)
     {
         Vector4 gravityVector = new Vector4(0.0, -9.80665, 0.0, 0.0);
-        double humidity = environment.A(0);
-        double pressure = environment.A(1);
-        double temperature = environment.A(2);
+        double humidity = environment.Get(0);
+        double pressure = environment.Get(1);
+        double temperature = environment.Get(2);
 
         double step = 0.005;
         // With the bounce inputs 50, 30, 72 this gives about 0.002315. Viscosity is computed
@@ -537,13 +537,13 @@ internal class BallTrajectory : TrajectoryModelBase
 
         Vector4 relativeVelocity = velocity + wind;
         double speed = relativeVelocity.Length;
-        double reynolds = 2.0 * speed * (base.D().Diameter / 2.0) / viscosity;
-        double spinRatio = spin.Length * (base.D().Diameter / 2.0) / speed;
+        double reynolds = 2.0 * speed * (base.Properties().Diameter / 2.0) / viscosity;
+        double spinRatio = spin.Length * (base.Properties().Diameter / 2.0) / speed;
         double dragCoefficient = 0.0;
         double liftCoefficient = 0.0;
 
         // Unlisted model values leave both coefficients at 0, so only gravity acts.
-        switch ((int)ballModel.A(0))
+        switch ((int)ballModel.Get(0))
         {
             case 2:
                 {
@@ -575,10 +575,10 @@ internal class BallTrajectory : TrajectoryModelBase
         double speedSquared = relativeVelocity.Dot(relativeVelocity);
 
         // Each force is C · ½ρv² · πr².
-        Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0);
-        Vector4 dragForce = direction * (-1.0) * dragCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0);
-        Vector4 liftAcceleration = liftForce / base.D().Mass;
-        Vector4 dragAcceleration = dragForce / base.D().Mass + gravityVector;
+        Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
+        Vector4 dragForce = direction * (-1.0) * dragCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
+        Vector4 liftAcceleration = liftForce / base.Properties().Mass;
+        Vector4 dragAcceleration = dragForce / base.Properties().Mass + gravityVector;
         Vector4 acceleration = liftAcceleration + dragAcceleration;
         Vector4 velocityChange = step * acceleration;
         // Velocity is updated before travel is computed, so travel uses the new velocity plus
@@ -587,19 +587,19 @@ internal class BallTrajectory : TrajectoryModelBase
         Vector4 travel = step * velocity;
         Vector4 accelerationTravel = acceleration * 0.5 * Math.Pow(step, 2.0);
         Vector4 displacement = travel + accelerationTravel;
-        displacement.A(2, 0.0 - displacement.A(2));
+        displacement.Set(2, 0.0 - displacement.Get(2));
         position = position + displacement;
         double spinChange = 0.0;
         Vector4 currentRelative;
         // Mode 1 applies a torque-based change along the old spin axis. Mode 2 scales spin by
         // e^(−0.00002·spinRatio), about 0.999996 at a ratio of 0.2. Other values leave spin
         // unchanged.
-        switch ((int)ballModel.A(1))
+        switch ((int)ballModel.Get(1))
         {
             case 1:
                 currentRelative = velocity + wind;
 
-                spinChange = -0.0125 * spinRatio * 0.5 * airDensity * currentRelative.Dot(currentRelative) * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0) * 2.0 * (base.D().Diameter / 2.0) / this.MomentOfInertia;
+                spinChange = -0.0125 * spinRatio * 0.5 * airDensity * currentRelative.Dot(currentRelative) * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0) * 2.0 * (base.Properties().Diameter / 2.0) / this.MomentOfInertia;
 
                 spin = spin + spinChange * step * spinAxis;
                 break;
@@ -609,15 +609,15 @@ internal class BallTrajectory : TrajectoryModelBase
                 break;
         }
 
-        ak[index].Time_seconds = time;
+        samples[index].Time_seconds = time;
         // The factors equal YardsPerMeter and MetersPerSecondPerMph.
-        ak[index].X_meters = 1.09361 * position.A(0);
-        ak[index].Y_meters = 1.09361 * position.A(1);
-        ak[index].Z_meters = 1.09361 * position.A(2);
-        ak[index].Vx_mps = 0.44704 * velocity.A(0);
-        ak[index].Vy_mps = 0.44704 * velocity.A(1);
-        ak[index].Vz_mps = 0.44704 * velocity.A(2);
-        ak[index].Index = index;
+        samples[index].X_meters = 1.09361 * position.Get(0);
+        samples[index].Y_meters = 1.09361 * position.Get(1);
+        samples[index].Z_meters = 1.09361 * position.Get(2);
+        samples[index].Vx_mps = 0.44704 * velocity.Get(0);
+        samples[index].Vy_mps = 0.44704 * velocity.Get(1);
+        samples[index].Vz_mps = 0.44704 * velocity.Get(2);
+        samples[index].Index = index;
     }
 
     /// <summary>
@@ -630,7 +630,7 @@ internal class BallTrajectory : TrajectoryModelBase
 
     private double DecayedSpinRatio(double distance, double surfaceSpeed, double speed)
     {
-        return surfaceSpeed * Math.Exp(-0.5 * Math.Pow(10.0, -5.0) * distance / (base.D().Diameter / 2.0)) * (base.D().Diameter / 2.0) / speed;
+        return surfaceSpeed * Math.Exp(-0.5 * Math.Pow(10.0, -5.0) * distance / (base.Properties().Diameter / 2.0)) * (base.Properties().Diameter / 2.0) / speed;
     }
 
     /// <summary>
@@ -640,8 +640,8 @@ internal class BallTrajectory : TrajectoryModelBase
     /// </summary>
     protected override double ComputeDragCoefficient(double spinRatio, double speed)
     {
-        double logReynoldsSquared = Math.Pow(Math.Log(base.D().Diameter / 2.0 * 2.0 * 3.2808399 * speed / kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
-        return (base.D().DragConstant - base.D().DragReynoldsCoefficient * logReynoldsSquared + base.D().DragPowerCoefficient * Math.Pow(spinRatio, base.D().DragPowerExponent) + base.D().DragLogCoefficient * Math.Log(spinRatio)) * base.D().DragScale;
+        double logReynoldsSquared = Math.Pow(Math.Log(base.Properties().Diameter / 2.0 * 2.0 * 3.2808399 * speed / kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
+        return (base.Properties().DragConstant - base.Properties().DragReynoldsCoefficient * logReynoldsSquared + base.Properties().DragPowerCoefficient * Math.Pow(spinRatio, base.Properties().DragPowerExponent) + base.Properties().DragLogCoefficient * Math.Log(spinRatio)) * base.Properties().DragScale;
     }
 
     /// <summary>
@@ -650,7 +650,7 @@ internal class BallTrajectory : TrajectoryModelBase
     /// </summary>
     protected override double ComputeLiftCoefficient(double spinRatio)
     {
-        return base.D().LiftScale * (base.D().LiftBase - base.D().LiftLogCoefficient * spinRatio * Math.Log(spinRatio) + base.D().LiftQuadraticCoefficient * spinRatio * spinRatio);
+        return base.Properties().LiftScale * (base.Properties().LiftBase - base.Properties().LiftLogCoefficient * spinRatio * Math.Log(spinRatio) + base.Properties().LiftQuadraticCoefficient * spinRatio * spinRatio);
     }
 
     private void evaluate()
@@ -669,37 +669,37 @@ internal class BallTrajectory : TrajectoryModelBase
     }
 
     /// <summary>
-    /// Runs synchronously. It returns ak after evaluate has replaced it, so the caller gets the
+    /// Runs synchronously. It returns samples after evaluate has replaced it, so the caller gets the
     /// trimmed array. maxSamples must be at least 2, because the first loop pass writes index 1
     /// before the cap is checked.
     /// </summary>
     internal override FSS.BallPosition[] CalculateTrajectory(FSS.BallLaunch ballLaunch, int maxSamples, double minHeight)
     {
-        ao = minHeight;
-        an = maxSamples;
+        stopHeight = minHeight;
+        sampleCapacity = maxSamples;
         launch = ballLaunch;
-        ak = new FSS.BallPosition[maxSamples];
-        for (int i = 0; i < an; i++)
+        samples = new FSS.BallPosition[maxSamples];
+        for (int i = 0; i < sampleCapacity; i++)
         {
-            ak[i] = new FSS.BallPosition();
+            samples[i] = new FSS.BallPosition();
         }
         this.evaluate();
-        return ak;
+        return samples;
     }
 
     /// <summary>
-    /// Returns at once. ak is replaced by the trimmed array only when the thread finishes. The
+    /// Returns at once. samples is replaced by the trimmed array only when the thread finishes. The
     /// thread is not a background thread, so it keeps the process alive until it ends.
     /// </summary>
     public void CalculateTrajectoryAsync(FSS.BallLaunch ballLaunch, int maxSamples, double minHeight)
     {
-        ao = minHeight;
-        an = maxSamples;
+        stopHeight = minHeight;
+        sampleCapacity = maxSamples;
         launch = ballLaunch;
-        ak = new FSS.BallPosition[maxSamples];
-        for (int i = 0; i < an; i++)
+        samples = new FSS.BallPosition[maxSamples];
+        for (int i = 0; i < sampleCapacity; i++)
         {
-            ak[i] = new FSS.BallPosition();
+            samples[i] = new FSS.BallPosition();
         }
         Thread thread = new Thread(new ThreadStart(evaluate));
         thread.Name = Strings.StringTable.GetString60();

@@ -32,9 +32,9 @@ namespace FSS
             AirDensity = airDensity;
         }
 
-        internal double A() { return windSpeed; }
+        internal double WindSpeed() { return windSpeed; }
 
-        internal double bk() { return windDirection; }
+        internal double WindDirection() { return windDirection; }
     }
 
     /// <summary>
@@ -66,32 +66,32 @@ namespace FSS
     }
 
     /// <summary>
-    /// A flight model: ak holds the samples, al the apex, am the landing, an the sample limit and
-    /// ao the height at which the run stops.
+    /// A flight model: samples holds the flight's samples, apex and landing two of them,
+    /// sampleCapacity is the sample limit and stopHeight the height at which the run stops.
     /// </summary>
     internal abstract class TrajectoryModelBase
     {
-        protected AirEnvironment aj;
-        protected BallPosition[] ak;
-        protected BallPosition al;
-        protected BallPosition am;
-        protected int an;
-        protected double ao;
+        protected AirEnvironment airEnvironment;
+        protected BallPosition[] samples;
+        protected BallPosition apex;
+        protected BallPosition landing;
+        protected int sampleCapacity;
+        protected double stopHeight;
 
         private readonly BallProperties properties;
 
         protected TrajectoryModelBase(AirEnvironment environment, BallProperties properties)
         {
-            aj = environment;
+            airEnvironment = environment;
             this.properties = properties;
         }
 
-        protected BallProperties D() { return properties; }
+        protected BallProperties Properties() { return properties; }
 
         /// <summary>
         /// Air density in kg/m³.
         /// </summary>
-        protected double b() { return aj.AirDensity; }
+        protected double AirDensity() { return airEnvironment.AirDensity; }
 
         protected abstract double ComputeDragCoefficient(double spinRatio, double speed);
 
@@ -109,9 +109,9 @@ namespace FSS
 
         internal Vector4(double x, double y, double z, double w) { v = new double[] { x, y, z, w }; }
 
-        internal double A(int i) { return v[i]; }
+        internal double Get(int i) { return v[i]; }
 
-        internal void A(int i, double value) { v[i] = value; }
+        internal void Set(int i, double value) { v[i] = value; }
 
         internal double Length { get { return Math.Sqrt(Dot(this)); } }
 
@@ -147,13 +147,13 @@ namespace FSS
             Vector4[] rows = { r0, r1, r2, r3 ?? new Vector4(0.0, 0.0, 0.0, 1.0) };
             for (int i = 0; i < 4; i++)
                 for (int j = 0; j < 4; j++)
-                    m[i, j] = rows[i].A(j);
+                    m[i, j] = rows[i].Get(j);
         }
 
         /// <summary>
         /// The inverse, by Gauss-Jordan elimination with partial pivoting.
         /// </summary>
-        internal Matrix4 a()
+        internal Matrix4 Inverse()
         {
             double[,] w = (double[,])m.Clone();
             Matrix4 inverse = new Matrix4();
@@ -195,7 +195,7 @@ namespace FSS
             double[] r = new double[4];
             for (int i = 0; i < 4; i++)
                 for (int k = 0; k < 4; k++)
-                    r[i] += a.m[i, k] * v.A(k);
+                    r[i] += a.m[i, k] * v.Get(k);
             return new Vector4(r[0], r[1], r[2], r[3]);
         }
     }
