@@ -51,8 +51,7 @@ internal class BallTrajectory : TrajectoryModelBase
     private const double GravityImperial = 32.174;
 
     /// <summary>
-    /// SimulateFlight caps runs with the literal 2000, so changing this constant alone does not
-    /// move that cap.
+    /// SimulateFlight caps runs at this many samples.
     /// </summary>
     internal const int MaxSamples = 2000;
 
@@ -61,7 +60,7 @@ internal class BallTrajectory : TrajectoryModelBase
     private const double SeaLevelPressure = 2116.224;
 
     /// <summary>
-    /// The loops use the literal 0.01. Sample i is stamped i × 0.01 s.
+    /// Sample i is stamped i × TimeStep s.
     /// </summary>
     internal const double TimeStep = 0.01;
 
@@ -88,7 +87,7 @@ internal class BallTrajectory : TrajectoryModelBase
     {
         get
         {
-            double diameterFeet = base.Properties().Diameter * 3.2808399;
+            double diameterFeet = base.Properties().Diameter * FeetPerMeter;
             return Pi * (diameterFeet * diameterFeet) / 4.0;
         }
     }
@@ -151,9 +150,9 @@ internal class BallTrajectory : TrajectoryModelBase
     {
         carry = 0.0;
         total = 0.0;
-        // The limit is min(sampleCapacity, 2000), so writes never pass the end of samples, which
-        // CalculateTrajectory sizes to sampleCapacity.
-        int sampleLimit = ((sampleCapacity > 2000) ? 2000 : sampleCapacity);
+        // The limit is min(sampleCapacity, MaxSamples), so writes never pass the end of samples,
+        // which CalculateTrajectory sizes to sampleCapacity.
+        int sampleLimit = ((sampleCapacity > MaxSamples) ? MaxSamples : sampleCapacity);
         int sampleCount = 0;
         // surfaceSpeed feeds spinRatio, which reaches Math.Log in both coefficient formulas. Zero
         // spin would give log(0), so spin is floored at 1 rpm.
@@ -171,23 +170,23 @@ internal class BallTrajectory : TrajectoryModelBase
         double stepTime = 0.0;
         // Wind is split into horizontal x and z parts only and scaled by the FeetPerMeter factor.
         // It never has a vertical component.
-        double windX = airEnvironment.WindSpeed() * Math.Cos(airEnvironment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
-        double windZ = airEnvironment.WindSpeed() * Math.Sin(airEnvironment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
-        double diameterFeet = base.Properties().Diameter / 2.0 * 2.0 * 3.2808399;
+        double windX = airEnvironment.WindSpeed() * Math.Cos(airEnvironment.WindDirection() * Pi / 180.0) * FeetPerMeter;
+        double windZ = airEnvironment.WindSpeed() * Math.Sin(airEnvironment.WindDirection() * Pi / 180.0) * FeetPerMeter;
+        double diameterFeet = base.Properties().Diameter / 2.0 * 2.0 * FeetPerMeter;
         double spinRps = spinRpm / 60.0;
         // The rim speed is π·d·n in ft/s. A 0.14 ft ball at 3000 rpm gives π × 0.14 × 50 ≈ 22.0
         // ft/s.
-        double surfaceSpeed = 3.141592653589793 * diameterFeet * spinRps;
-        double sinAxis = Math.Sin(spinAxis * 3.141592653589793 / 180.0);
-        double cosAxis = Math.Cos(spinAxis * 3.141592653589793 / 180.0);
+        double surfaceSpeed = Pi * diameterFeet * spinRps;
+        double sinAxis = Math.Sin(spinAxis * Pi / 180.0);
+        double cosAxis = Math.Cos(spinAxis * Pi / 180.0);
         // 88/60 converts mph to ft/s, so 150 mph becomes 220 ft/s.
         double speedFps = ballSpeedMph * 88.0 / 60.0;
-        state[1] = speedFps * Math.Cos(launchAngle * 3.141592653589793 / 180.0);
-        state[2] = speedFps * Math.Sin(launchAngle * 3.141592653589793 / 180.0);
+        state[1] = speedFps * Math.Cos(launchAngle * Pi / 180.0);
+        state[2] = speedFps * Math.Sin(launchAngle * Pi / 180.0);
         state[3] = 0.0;
-        double startX = startXMeters * 3.2808399;
-        double startY = startYMeters * 3.2808399;
-        double startZ = startZMeters * 3.2808399;
+        double startX = startXMeters * FeetPerMeter;
+        double startY = startYMeters * FeetPerMeter;
+        double startZ = startZMeters * FeetPerMeter;
         // The forward position state[4] starts from startZ and the lateral state[6] from startX.
         // The samples below map them back the same way.
         state[4] = startZ;
@@ -199,9 +198,9 @@ internal class BallTrajectory : TrajectoryModelBase
         double time = 0.0;
         sampleIndex = 0;
         samples[sampleIndex].Time_seconds = time;
-        samples[sampleIndex].X_meters = 0.304799999536704 * state[6];
-        samples[sampleIndex].Y_meters = 0.304799999536704 * state[5];
-        samples[sampleIndex].Z_meters = 0.304799999536704 * state[4];
+        samples[sampleIndex].X_meters = MetersPerFoot * state[6];
+        samples[sampleIndex].Y_meters = MetersPerFoot * state[5];
+        samples[sampleIndex].Z_meters = MetersPerFoot * state[4];
         double vx = state[3];
         double vy = state[2];
         double vz = state[1];
@@ -220,7 +219,7 @@ internal class BallTrajectory : TrajectoryModelBase
         {
             // Time comes from the index rather than a running sum, so it cannot drift: sample 150
             // is 1.50 s.
-            time = (double)sampleIndex * 0.01;
+            time = (double)sampleIndex * TimeStep;
             // The last three (time, height) pairs are shifted before stepping. The landing fit
             // after the loop needs them in this order.
             prevTime = lastTime;
@@ -234,7 +233,7 @@ internal class BallTrajectory : TrajectoryModelBase
             {
                 previousState[k] = state[k];
             }
-            this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Properties().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
+            this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Properties().SpinFactor, this.MassPounds, sinAxis, cosAxis, windX, windZ, TimeStep, time, ref state);
             spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Properties().Diameter / 2.0));
             // Only the offset from the launch point is rotated, so azimuth pivots the path about
             // the start point rather than the origin.
@@ -328,7 +327,7 @@ internal class BallTrajectory : TrajectoryModelBase
             carry = MetersPerFoot * state[4];
             Vector4 position = new Vector4(state[4], state[5], state[6], 0.0) * MetersPerFoot;
             Vector4 velocity = new Vector4(state[1], state[2], state[3], 0.0) * MetersPerSecondPerMph;
-            Vector4 spinVector = new Vector4(0.0, 0.0, spin, 0.0) * (2.0 * Math.PI / 60.0);
+            Vector4 spinVector = new Vector4(0.0, 0.0, spin, 0.0) * RadiansPerSecondPerRpm;
             // ballModel 99 selects the case-99 coefficients in SimulateRollStep, and its second
             // value 1 selects torque spin decay. The environment order is humidity, pressure,
             // temperature. Wind is zero after landing.
@@ -456,7 +455,7 @@ internal class BallTrajectory : TrajectoryModelBase
     /// </summary>
     private int SimulateBounce(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, ref Vector4 ballModel, ref Vector4 environment, ref Vector4 wind, bool useImpactAngle, int maxSamples, int startIndex = 0)
     {
-        double step = 0.01;
+        double step = TimeStep;
         double frictionAngle = 0.0;
         double restitution = 0.0;
 
@@ -523,7 +522,7 @@ internal class BallTrajectory : TrajectoryModelBase
 
     private void SimulateRollStep(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, int index, ref Vector4 ballModel, ref Vector4 environment, ref Vector4 wind, bool useImpactAngle)
     {
-        Vector4 gravityVector = new Vector4(0.0, -9.80665, 0.0, 0.0);
+        Vector4 gravityVector = new Vector4(0.0, -GravityMetric, 0.0, 0.0);
         double humidity = environment.Get(0);
         double pressure = environment.Get(1);
         double temperature = environment.Get(2);
@@ -553,7 +552,7 @@ internal class BallTrajectory : TrajectoryModelBase
                     double liftScale = 0.54;
                     // Drag swings sinusoidally with Reynolds number. It is centred at 90000 and
                     // repeats every 400000.
-                    dragCoefficient = baseDrag + dragSlope * spinRatio + dragWave * Math.Sin(3.141592653589793 * (reynolds - 90000.0) / 200000.0);
+                    dragCoefficient = baseDrag + dragSlope * spinRatio + dragWave * Math.Sin(Pi * (reynolds - 90000.0) / 200000.0);
                     liftCoefficient = liftScale * Math.Pow(spinRatio, 0.4);
                     break;
                 }
@@ -575,8 +574,8 @@ internal class BallTrajectory : TrajectoryModelBase
         double speedSquared = relativeVelocity.Dot(relativeVelocity);
 
         // Each force is C · ½ρv² · πr².
-        Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
-        Vector4 dragForce = direction * (-1.0) * dragCoefficient * 0.5 * airDensity * speedSquared * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
+        Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * airDensity * speedSquared * Pi * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
+        Vector4 dragForce = direction * (-1.0) * dragCoefficient * 0.5 * airDensity * speedSquared * Pi * Math.Pow(base.Properties().Diameter / 2.0, 2.0);
         Vector4 liftAcceleration = liftForce / base.Properties().Mass;
         Vector4 dragAcceleration = dragForce / base.Properties().Mass + gravityVector;
         Vector4 acceleration = liftAcceleration + dragAcceleration;
@@ -599,7 +598,7 @@ internal class BallTrajectory : TrajectoryModelBase
             case 1:
                 currentRelative = velocity + wind;
 
-                spinChange = -0.0125 * spinRatio * 0.5 * airDensity * currentRelative.Dot(currentRelative) * 3.141592653589793 * Math.Pow(base.Properties().Diameter / 2.0, 2.0) * 2.0 * (base.Properties().Diameter / 2.0) / this.MomentOfInertia;
+                spinChange = -0.0125 * spinRatio * 0.5 * airDensity * currentRelative.Dot(currentRelative) * Pi * Math.Pow(base.Properties().Diameter / 2.0, 2.0) * 2.0 * (base.Properties().Diameter / 2.0) / this.MomentOfInertia;
 
                 spin = spin + spinChange * step * spinAxis;
                 break;
@@ -610,13 +609,12 @@ internal class BallTrajectory : TrajectoryModelBase
         }
 
         samples[index].Time_seconds = time;
-        // The factors equal YardsPerMeter and MetersPerSecondPerMph.
-        samples[index].X_meters = 1.09361 * position.Get(0);
-        samples[index].Y_meters = 1.09361 * position.Get(1);
-        samples[index].Z_meters = 1.09361 * position.Get(2);
-        samples[index].Vx_mps = 0.44704 * velocity.Get(0);
-        samples[index].Vy_mps = 0.44704 * velocity.Get(1);
-        samples[index].Vz_mps = 0.44704 * velocity.Get(2);
+        samples[index].X_meters = YardsPerMeter * position.Get(0);
+        samples[index].Y_meters = YardsPerMeter * position.Get(1);
+        samples[index].Z_meters = YardsPerMeter * position.Get(2);
+        samples[index].Vx_mps = MetersPerSecondPerMph * velocity.Get(0);
+        samples[index].Vy_mps = MetersPerSecondPerMph * velocity.Get(1);
+        samples[index].Vz_mps = MetersPerSecondPerMph * velocity.Get(2);
         samples[index].Index = index;
     }
 
@@ -640,7 +638,7 @@ internal class BallTrajectory : TrajectoryModelBase
     /// </summary>
     protected override double ComputeDragCoefficient(double spinRatio, double speed)
     {
-        double logReynoldsSquared = Math.Pow(Math.Log(base.Properties().Diameter / 2.0 * 2.0 * 3.2808399 * speed / kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
+        double logReynoldsSquared = Math.Pow(Math.Log(base.Properties().Diameter / 2.0 * 2.0 * FeetPerMeter * speed / kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
         return (base.Properties().DragConstant - base.Properties().DragReynoldsCoefficient * logReynoldsSquared + base.Properties().DragPowerCoefficient * Math.Pow(spinRatio, base.Properties().DragPowerExponent) + base.Properties().DragLogCoefficient * Math.Log(spinRatio)) * base.Properties().DragScale;
     }
 
@@ -659,7 +657,7 @@ internal class BallTrajectory : TrajectoryModelBase
         // rpm at −9.46°.
         double spinRpm = Math.Sqrt(Math.Pow(launch.BackSpinRPM, 2.0) + Math.Pow(launch.SideSpinRPM, 2.0));
 
-        double spinAxis = (0.0 - Math.Atan2(launch.SideSpinRPM, launch.BackSpinRPM)) * 57.295779513082323;
+        double spinAxis = (0.0 - Math.Atan2(launch.SideSpinRPM, launch.BackSpinRPM)) * DegreesPerRadian;
 
         double totalDistance = 0.0;
 
