@@ -132,11 +132,9 @@ internal class BallTrajectory : TrajectoryModelBase
         double radians = angle * Pi / 180.0;
 
         double originalX = x;
-        double originalY = y;
         double originalZ = z;
 
         x = originalX * Math.Cos(radians) - originalZ * Math.Sin(radians);
-        y = originalY;
         z = originalX * Math.Sin(radians) + originalZ * Math.Cos(radians);
     }
 
