@@ -23,7 +23,7 @@ namespace Wrapper.Logging
     public enum Level
     {
         Debug,
-        Infomation,
+        Information,
         Error
     }
 }

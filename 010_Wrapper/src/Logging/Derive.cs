@@ -47,7 +47,7 @@ namespace Wrapper.Logging
         public Derive()
         {
             this.m_message = "";
-            // Clear sets the level to Infomation and the message to an empty string, so a new
+            // Clear sets the level to Information and the message to an empty string, so a new
             // entry starts with a non-null message.
             this.Clear();
         }
@@ -76,7 +76,7 @@ namespace Wrapper.Logging
         /// </summary>
         public void Clear()
         {
-            this.m_level = Level.Infomation;
+            this.m_level = Level.Information;
             this.m_message = "";
         }
 
