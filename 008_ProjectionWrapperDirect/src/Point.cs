@@ -49,7 +49,7 @@ namespace Projection.WrapperDirect
 			}
 			catch
 			{
-				((IDisposable)this).Dispose();
+				Dispose();
 				throw;
 			}
 		}

@@ -164,14 +164,10 @@ namespace Projection.WrapperDirect.Result
             replica.show = this.show;
             replica.find = this.find;
 
-            Vector c;
-            c = this.center;
             // Vectors are cloned, not shared. A null Center or Degree set through the property
             // makes this throw NullReferenceException.
-            replica.center = c.Clone();
-            Vector d;
-            d = this.degree;
-            replica.degree = d.Clone();
+            replica.center = this.center.Clone();
+            replica.degree = this.degree.Clone();
 
             return replica;
         }
@@ -181,12 +177,8 @@ namespace Projection.WrapperDirect.Result
             this.show = origin.show;
             this.find = origin.find;
 
-            Vector c;
-            c = origin.center;
-            this.center = c.Clone();
-            Vector d;
-            d = origin.degree;
-            this.degree = d.Clone();
+            this.center = origin.center.Clone();
+            this.degree = origin.degree.Clone();
         }
 
         #region " IDisposable support "
@@ -278,14 +270,10 @@ namespace Projection.WrapperDirect.Result
             replica = new Ball();
             replica.valid = this.valid;
 
-            Vector v;
-            v = this.location;
             // The constructor built its own vectors; they are replaced here with copies of this
             // object's, so the two balls never share a vector.
-            replica.location = v.Clone();
-            Vector c;
-            c = this.degree;
-            replica.degree = c.Clone();
+            replica.location = this.location.Clone();
+            replica.degree = this.degree.Clone();
 
             return replica;
         }
@@ -296,12 +284,8 @@ namespace Projection.WrapperDirect.Result
             // references taken earlier through Location or Degree no longer track this ball.
             this.valid = origin.valid;
 
-            Vector vector;
-            vector = origin.location;
-            this.location = vector.Clone();
-            Vector current;
-            current = origin.degree;
-            this.degree = current.Clone();
+            this.location = origin.location.Clone();
+            this.degree = origin.degree.Clone();
         }
 
         #region " IDisposable support "
@@ -390,12 +374,8 @@ namespace Projection.WrapperDirect.Result
             replica = new Face();
             replica.valid = this.valid;
 
-            Vector c;
-            c = this.location;
-            replica.location = c.Clone();
-            Vector c1;
-            c1 = this.degree;
-            replica.degree = c1.Clone();
+            replica.location = this.location.Clone();
+            replica.degree = this.degree.Clone();
 
             return replica;
         }
@@ -404,12 +384,8 @@ namespace Projection.WrapperDirect.Result
         {
             this.valid = origin.valid;
 
-            Vector c;
-            c = origin.location;
-            this.location = c.Clone();
-            Vector c1;
-            c1 = origin.degree;
-            this.degree = c1.Clone();
+            this.location = origin.location.Clone();
+            this.degree = origin.degree.Clone();
         }
 
         #region " IDisposable support "
@@ -489,9 +465,7 @@ namespace Projection.WrapperDirect.Result
             replica = new Shaft();
             replica.valid = this.valid;
 
-            Line c;
-            c = this.line;
-            replica.line = c.Clone();
+            replica.line = this.line.Clone();
 
             return replica;
         }
@@ -500,9 +474,7 @@ namespace Projection.WrapperDirect.Result
         {
             this.valid = origin.valid;
 
-            Line c;
-            c = origin.line;
-            this.line = c.Clone();
+            this.line = origin.line.Clone();
         }
 
         #region " IDisposable support "
@@ -593,32 +565,20 @@ namespace Projection.WrapperDirect.Result
 
             replica = new Frame();
 
-            Ball c;
-            c = this.ball;
             // Each part is cloned, which in turn clones its vectors or line, so the copy shares no
             // mutable object with this frame.
-            replica.ball = c.Clone();
-            Face f;
-            f = this.face;
-            replica.face = f.Clone();
-            Shaft c1;
-            c1 = this.shaft;
-            replica.shaft = c1.Clone();
+            replica.ball = this.ball.Clone();
+            replica.face = this.face.Clone();
+            replica.shaft = this.shaft.Clone();
 
             return replica;
         }
 
         private void Update(Frame origin)
         {
-            Ball c;
-            c = origin.ball;
-            this.ball = c.Clone();
-            Face f;
-            f = origin.face;
-            this.face = f.Clone();
-            Shaft current;
-            current = origin.shaft;
-            this.shaft = current.Clone();
+            this.ball = origin.ball.Clone();
+            this.face = origin.face.Clone();
+            this.shaft = origin.shaft.Clone();
         }
 
         #region " IDisposable support "
@@ -756,13 +716,9 @@ namespace Projection.WrapperDirect.Result
             // Strings are copied by reference, which is enough because they are immutable. The
             // floats are plain value copies.
             replica.name = this.name;
-            float c, d;
-            float a = this.numeric;
-            replica.numeric = a;
-            d = this.coefficient;
-            replica.coefficient = d;
-            c = this.digits;
-            replica.digits = c;
+            replica.numeric = this.numeric;
+            replica.coefficient = this.coefficient;
+            replica.digits = this.digits;
             replica.unit = this.unit;
             replica.format = this.format;
 
@@ -773,13 +729,9 @@ namespace Projection.WrapperDirect.Result
         {
             this.valid = origin.valid;
             this.name = origin.name;
-            float b, c;
-            float a = origin.numeric;
-            this.numeric = a;
-            c = origin.coefficient;
-            this.coefficient = c;
-            b = origin.digits;
-            this.digits = b;
+            this.numeric = origin.numeric;
+            this.coefficient = origin.coefficient;
+            this.digits = origin.digits;
             this.unit = origin.unit;
             this.format = origin.format;
         }
@@ -854,12 +806,10 @@ namespace Projection.WrapperDirect.Result
             Trajectory replica;
             replica = new Trajectory();
 
-            System.Collections.Generic.SortedDictionary<float, Ball> c;
-            c = this.balls;
             // The new dictionary copies the entries but not the Ball objects. Both trajectories
             // share the same Ball instances, so a change to one ball through either shows in both.
             // A null balls makes this throw ArgumentNullException.
-            replica.balls = new System.Collections.Generic.SortedDictionary<float, Ball>(c);
+            replica.balls = new System.Collections.Generic.SortedDictionary<float, Ball>(this.balls);
 
             return replica;
         }

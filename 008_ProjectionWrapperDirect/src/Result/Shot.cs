@@ -311,23 +311,14 @@ namespace Projection.WrapperDirect.Result
 			s.m_club_shot_no  = m_club_shot_no;
 			s.m_club_color  = m_club_color;
 			s.m_impact_frame  = m_impact_frame;
-			Trajectory t;
-			System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32> x;
-			System.Collections.Generic.Dictionary<System.Int32, Measurement> y;
-			Vector z;
-			System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame> @as = m_frames;
 			// New list, but the Frame elements are shared with the original.
-			s.m_frames  = new System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame>(@as);
-			z = m_club_speed_max;
+			s.m_frames  = new System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame>(m_frames);
 			// Needs a non-null speed and trajectory. Both get their own Clone.
-			s.m_club_speed_max  = z.Clone();
-			y = m_measurements;
+			s.m_club_speed_max  = m_club_speed_max.Clone();
 			// New dictionary, but the Measurement values are shared with the original.
-			s.m_measurements  = new System.Collections.Generic.Dictionary<System.Int32, Projection.WrapperDirect.Result.Measurement>(y);
-			x = m_labels;
-			s.m_labels  = new System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32>(x);
-			t = m_trajectory;
-			s.m_trajectory  = t.Clone();
+			s.m_measurements  = new System.Collections.Generic.Dictionary<System.Int32, Projection.WrapperDirect.Result.Measurement>(m_measurements);
+			s.m_labels  = new System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32>(m_labels);
+			s.m_trajectory  = m_trajectory.Clone();
 		
 			s.m_show_club_path  = m_show_club_path;
 			s.m_show_face  = m_show_face;
@@ -349,21 +340,12 @@ namespace Projection.WrapperDirect.Result
 			m_club_shot_no  = origin.m_club_shot_no;
 			m_club_color  = origin.m_club_color;
 			m_impact_frame  = origin.m_impact_frame;
-			Trajectory s;
-			System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32> t;
-			System.Collections.Generic.Dictionary<System.Int32, Measurement> x;
-			Vector y;
-			System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame> z = origin.m_frames;
 			// New containers; elements and values stay shared with origin, as in Clone.
-			m_frames  = new System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame>(z);
-			y = origin.m_club_speed_max;
-			m_club_speed_max  = y.Clone();
-			x = origin.m_measurements;
-			m_measurements  = new System.Collections.Generic.Dictionary<System.Int32, Projection.WrapperDirect.Result.Measurement>(x);
-			t = origin.m_labels;
-			m_labels  = new System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32>(t);
-			s = origin.m_trajectory;
-			m_trajectory  = s.Clone();
+			m_frames  = new System.Collections.Generic.List<Projection.WrapperDirect.Result.Frame>(origin.m_frames);
+			m_club_speed_max  = origin.m_club_speed_max.Clone();
+			m_measurements  = new System.Collections.Generic.Dictionary<System.Int32, Projection.WrapperDirect.Result.Measurement>(origin.m_measurements);
+			m_labels  = new System.Collections.Generic.Dictionary<Projection.WrapperDirect.Result.Shot.EnumLabel, System.Int32>(origin.m_labels);
+			m_trajectory  = origin.m_trajectory.Clone();
 		
 			m_show_club_path = origin.m_show_club_path;
 			m_show_face = origin.m_show_face;

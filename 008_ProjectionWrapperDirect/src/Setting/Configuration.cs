@@ -139,36 +139,18 @@ namespace Projection.WrapperDirect.Setting
             // The constructor's own defaults are built here and then overwritten below.
             replica = new Configuration();
 
-            Calibration c;
-            c = this.calibration;
-            replica.calibration = c.Clone();
-            Equipment e;
-            e = this.equipment;
-            replica.equipment = e.Clone();
+            replica.calibration = this.calibration.Clone();
+            replica.equipment = this.equipment.Clone();
             replica.displayName = this.displayName;
-            Point p;
-            p = this.displayCenter;
-            replica.displayCenter = p.Clone();
-            Display d;
-            d = this.display;
-            replica.display = d.Clone();
-            Camera mc;
-            mc = this.mainCamera;
-            replica.mainCamera = mc.Clone();
-            Camera tc;
-            tc = this.trajectoryCamera;
-            replica.trajectoryCamera = tc.Clone();
-            Camera c1;
-            c1 = this.measurementCamera;
-            replica.measurementCamera = c1.Clone();
-            Arrangement a;
-            a = this.arrangement;
-            replica.arrangement = a.Clone();
+            replica.displayCenter = this.displayCenter.Clone();
+            replica.display = this.display.Clone();
+            replica.mainCamera = this.mainCamera.Clone();
+            replica.trajectoryCamera = this.trajectoryCamera.Clone();
+            replica.measurementCamera = this.measurementCamera.Clone();
+            replica.arrangement = this.arrangement.Clone();
             // calibrationDeviceAndPhysical is cloned separately from calibration, so the copy
             // never has them share one instance, even when the source does.
-            Calibration c2;
-            c2 = this.calibrationDeviceAndPhysical;
-            replica.calibrationDeviceAndPhysical = c2.Clone();
+            replica.calibrationDeviceAndPhysical = this.calibrationDeviceAndPhysical.Clone();
 
             return replica;
         }
@@ -179,33 +161,16 @@ namespace Projection.WrapperDirect.Setting
         /// </summary>
         private void Update(Configuration origin)
         {
-            Calibration c1;
-            c1 = origin.calibration;
-            this.calibration = c1.Clone();
-            Equipment e;
-            e = origin.equipment;
-            this.equipment = e.Clone();
+            this.calibration = origin.calibration.Clone();
+            this.equipment = origin.equipment.Clone();
             this.displayName = origin.displayName;
-            Point p;
-            p = origin.displayCenter;
-            this.displayCenter = p.Clone();
-            Display d;
-            d = origin.display;
-            this.display = d.Clone();
-            Camera mc;
-            mc = origin.mainCamera;
-            this.mainCamera = mc.Clone();
-            Camera tc;
-            tc = origin.trajectoryCamera;
-            this.trajectoryCamera = tc.Clone();
-            Camera c;
-            c = origin.measurementCamera;
-            this.measurementCamera = c.Clone();
-            Arrangement a;
-            a = origin.arrangement;
-            this.arrangement = a.Clone();
-            Calibration current = origin.calibrationDeviceAndPhysical;
-            this.calibrationDeviceAndPhysical = current.Clone();
+            this.displayCenter = origin.displayCenter.Clone();
+            this.display = origin.display.Clone();
+            this.mainCamera = origin.mainCamera.Clone();
+            this.trajectoryCamera = origin.trajectoryCamera.Clone();
+            this.measurementCamera = origin.measurementCamera.Clone();
+            this.arrangement = origin.arrangement.Clone();
+            this.calibrationDeviceAndPhysical = origin.calibrationDeviceAndPhysical.Clone();
         }
 
         #region " IDisposable support "
