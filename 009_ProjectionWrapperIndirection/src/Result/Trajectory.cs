@@ -38,8 +38,7 @@ namespace Projection.WrapperIndirection.Result
         {
             Trajectory trajectory = new Trajectory();
 
-            SortedDictionary<float, Ball> sortedDictionary = m_balls;
-            trajectory.m_balls = new SortedDictionary<float, Ball>(sortedDictionary);
+            trajectory.m_balls = new SortedDictionary<float, Ball>(m_balls);
 
             return trajectory;
         }
