@@ -178,7 +178,7 @@ namespace CalibrationLE.Presenter
             if ((index == 1) && (!_calibrationInfo.IsFloorProjection))
             {
                 index = 2;
-                _calibrationInfo.SetCalibraion(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.A2);
+                _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.A2);
             }
 
             if (index == 2)

@@ -144,9 +144,9 @@ namespace FOCUSLE.Model
                 calibration = new Calibration();
                 conf.Calibration = calibration;
             }
-            // Must come after conf.Calibration exists, since SetCalibraion writes into it
+            // Must come after conf.Calibration exists, since SetCalibration writes into it
             // unchecked; it uses the A4 default.
-            SetCalibraion(right_handed, upsidedown);
+            SetCalibration(right_handed, upsidedown);
 
             // カメラ(予め側でなくハンドル側)
             var measurement_camera = conf.MeasurementCamera;
@@ -212,7 +212,7 @@ namespace FOCUSLE.Model
         /// Sets the four paper corners: Ideal in metres, Actual in centimetres. That hand's
         /// Calibration must already exist.
         /// </summary>
-        public void SetCalibraion(bool right_handed = true, bool upside_down = false,
+        public void SetCalibration(bool right_handed = true, bool upside_down = false,
             PaperSize.Enum enumPaperSize = PaperSize.Enum.A4)
         {
             // 右打ち->左打ち。 upsidedown->非upsidedown による賦与をオフセットする値(-1 or +1)

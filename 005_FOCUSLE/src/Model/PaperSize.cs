@@ -38,10 +38,10 @@ namespace FOCUSLE.Model
         public static float GetHalfLengthOfZm(Enum paper) =>
             _enumToSizeMM[paper].Width / 1000.0f / 2.0f;
         /// <summary>
-        /// Exact float match against ±0.1485, the metre value SetCalibraion writes to Ideal X for
+        /// Exact float match against ±0.1485, the metre value SetCalibration writes to Ideal X for
         /// A4; any other value maps to LETTER.
         /// </summary>
-        public static Enum GetEnumFromIdealLeftTopXcm(float x)
+        public static Enum GetEnumFromIdealLeftTopXm(float x)
         {
             float a4_x = GetHalfLengthOfXm(Enum.A4);
             if (x == a4_x || x == -a4_x)
@@ -50,8 +50,8 @@ namespace FOCUSLE.Model
         }
         public static string GetString(Enum e) =>
             (e == Enum.A4) ? A4 : Letter;
-        public static string GetStringFromIdealLeftTopXcm(float x) =>
-            GetString(GetEnumFromIdealLeftTopXcm(x));
+        public static string GetStringFromIdealLeftTopXm(float x) =>
+            GetString(GetEnumFromIdealLeftTopXm(x));
         /// <summary>
         /// Accepts only the exact strings "A4" and "LETTER"; anything else throws.
         /// </summary>

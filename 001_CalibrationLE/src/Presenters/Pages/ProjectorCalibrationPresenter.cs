@@ -102,7 +102,7 @@ namespace CalibrationLE.Presenters.Pages
             else
             {
                 // 用紙サイズを健診時の情報に合わせて表示
-                _view.PaperSize = PaperSize.GetStringFromIdealLeftTopXcm(measureInfo.Calibration.LeftTop.Ideal.X);
+                _view.PaperSize = PaperSize.GetStringFromIdealLeftTopXm(measureInfo.Calibration.LeftTop.Ideal.X);
             }
 
             _projectionMapping.CalibrateProjector(measureInfo.Calibration);
@@ -151,7 +151,7 @@ namespace CalibrationLE.Presenters.Pages
             var measureInfo = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
             // Rebuilding the calibration for the chosen paper replaces the config's calibration,
             // so it is read again below.
-            _calibrationInfo.SetCalibraion(_calibrationParam.RightStance, _calibrationParam.UpsideDown, paperType);             
+            _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, paperType);             
 
             // デバイスに送信
             var config = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
@@ -217,7 +217,7 @@ namespace CalibrationLE.Presenters.Pages
         private void OnA4Clicked(object sender, EventArgs e)
         {
             // 人体動作取得枠を用紙サイズに変更
-            _calibrationInfo.SetCalibraion(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.A4);
+            _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.A4);
             var measureInfo = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
             _view.PaperSize = "A4";
             _projectionMapping.ShowRectangle(GetRectanbleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
@@ -228,7 +228,7 @@ namespace CalibrationLE.Presenters.Pages
         //---------------------------------------
         private void OnLetterClicked(object sender, EventArgs e)
         {
-            _calibrationInfo.SetCalibraion(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.LETTER);
+            _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.LETTER);
             var measureInfo = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
             _view.PaperSize = "LETTER";
             _projectionMapping.ShowRectangle(GetRectanbleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
