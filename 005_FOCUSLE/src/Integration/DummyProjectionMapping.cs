@@ -12,8 +12,8 @@ namespace FOCUSLE.Integration
 
         public bool rectangle_displayed = false;
 
-        public float rectagle_ratio_x = 0.3f;
-        public float rectagle_ratio_z = 0.3f;
+        public float rectangle_ratio_x = 0.3f;
+        public float rectangle_ratio_z = 0.3f;
 
         public bool circle_displayed = false;
         public float circle_x = 0;
@@ -45,8 +45,8 @@ namespace FOCUSLE.Integration
             if (exception_flag)
                 throw new ApplicationException("an error occurs");
 
-            rectagle_ratio_x = x;
-            rectagle_ratio_z = z;
+            rectangle_ratio_x = x;
+            rectangle_ratio_z = z;
         }
 
         public void HideCircle()
@@ -136,8 +136,8 @@ namespace FOCUSLE.Integration
                 throw new ApplicationException("an error occurs");
 
             rectangle_displayed = true;
-            rectagle_ratio_x = x;
-            rectagle_ratio_z = y;
+            rectangle_ratio_x = x;
+            rectangle_ratio_z = y;
         }
 
         public void ShowReadingRange(float x_center, float z_center, float x_scale, float z_scale)
@@ -147,8 +147,8 @@ namespace FOCUSLE.Integration
 
             rectangle_displayed = true;
             // Only the scale is recorded; the centre is dropped.
-            rectagle_ratio_x = x_scale;
-            rectagle_ratio_z = z_scale;
+            rectangle_ratio_x = x_scale;
+            rectangle_ratio_z = z_scale;
         }
 
         public void ShowShot(ShotInfo shot, List<int> meas_shown)
