@@ -31,10 +31,10 @@ namespace FOCUSLE.Model
     public class SpeedConverter : IUnitConverter<SpeedUnit>
     {
         /// <summary>
-        /// Despite the name, these are units per m/s, the reverse of the length factors, so
-        /// multiplying converts away from the base.
+        /// Units per m/s, the reverse of the length factors, so multiplying converts away from
+        /// the base.
         /// </summary>
-        private static readonly Dictionary<SpeedUnit, float> ToBaseFactor = new Dictionary<SpeedUnit, float>
+        private static readonly Dictionary<SpeedUnit, float> FromBaseFactor = new Dictionary<SpeedUnit, float>
         {
             { SpeedUnit.METER_SEC, 1.0f },
             { SpeedUnit.MILE_HOUR, 2.23693629f },
@@ -45,13 +45,13 @@ namespace FOCUSLE.Model
         /// </summary>
         public float ConvertFromBase(float baseValue, SpeedUnit unit)
         {
-            return baseValue * ToBaseFactor[unit];
+            return baseValue * FromBaseFactor[unit];
         }
 
         public float ConvertToBase(float value, SpeedUnit unit)
         {
             // e.g. 36 km/h / 3.6 = 10 m/s.
-            return value / ToBaseFactor[unit];
+            return value / FromBaseFactor[unit];
         }
 
         public string GetBaseUnitName()
