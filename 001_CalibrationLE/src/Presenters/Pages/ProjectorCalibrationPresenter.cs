@@ -66,14 +66,14 @@ namespace CalibrationLE.Presenters.Pages
         }
 
         // 投映の枠を描くための長さ調整
-        private float GetRectanbleRatioX(float length)  // X値をプロジェクタ幅で割って描かせる
+        private float GetRectangleRatioX(float length)  // X値をプロジェクタ幅で割って描かせる
         {
             // Only magnitude counts, so corner order does not change the frame size; e.g. 0.4 /
             // 0.8 gives 0.5.
             return Math.Abs(length) / PJ_DEFAULT_X;
         }
 
-        private float GetRectanbleRatioZ(float length)  // Y値をプロジェクタ高さで割って描かせる
+        private float GetRectangleRatioZ(float length)  // Y値をプロジェクタ高さで割って描かせる
         {
             return Math.Abs(length) / PJ_DEFAULT_Z;
         }
@@ -131,8 +131,8 @@ namespace CalibrationLE.Presenters.Pages
 
             //---------------------------------------
             // 白枠表示
-            _projectionMapping.ShowRectangle(GetRectanbleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X), 
-                                    GetRectanbleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
+            _projectionMapping.ShowRectangle(GetRectangleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X), 
+                                    GetRectangleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
 
             //---------------------------------------
             // 十字を表示
@@ -220,8 +220,8 @@ namespace CalibrationLE.Presenters.Pages
             _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.A4);
             var measureInfo = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
             _view.PaperSize = "A4";
-            _projectionMapping.ShowRectangle(GetRectanbleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
-                                    GetRectanbleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
+            _projectionMapping.ShowRectangle(GetRectangleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
+                                    GetRectangleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
         }
         //---------------------------------------
         // レター枠描画
@@ -231,8 +231,8 @@ namespace CalibrationLE.Presenters.Pages
             _calibrationInfo.SetCalibration(_calibrationParam.RightStance, _calibrationParam.UpsideDown, PaperSize.Enum.LETTER);
             var measureInfo = _calibrationInfo.GetConfig(_calibrationParam.RightStance);
             _view.PaperSize = "LETTER";
-            _projectionMapping.ShowRectangle(GetRectanbleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
-                                    GetRectanbleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
+            _projectionMapping.ShowRectangle(GetRectangleRatioX(measureInfo.Calibration.RightTop.Ideal.X - measureInfo.Calibration.LeftTop.Ideal.X),
+                                    GetRectangleRatioZ(measureInfo.Calibration.RightTop.Ideal.Y - measureInfo.Calibration.RightBottom.Ideal.Y));
         }
 
         public async Task<bool> CanProceedAsync()
