@@ -163,7 +163,7 @@ namespace CalibrationLE.Presenters.Pages
             {
                 // With no ball the view shows the place-the-ball image for this corner and the
                 // cycle restarts from the first image.
-                _view.SetExplinPutBallImage(_subStep);
+                _view.SetExplainPutBallImage(_subStep);
                 _currentImageIndex = 0;
             }
         }

@@ -83,7 +83,7 @@ namespace CalibrationLE.Views.Pages
 
         public void SetExplainImageIndex(int index) => _picExplain.Image = _imageList.Images[index];
 
-        public void SetExplinPutBallImage(int page) => _picExplain.Image = _imageList.Images[0];
+        public void SetExplainPutBallImage(int page) => _picExplain.Image = _imageList.Images[0];
 
         public void BallDetectStatus(string msg) => OnUi(() => _lblBallStatus.Text = msg);
 

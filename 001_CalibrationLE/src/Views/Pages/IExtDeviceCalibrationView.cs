@@ -34,7 +34,7 @@ namespace CalibrationLE.Views.Pages
         int GetImageListCount();
         void SetExplainImageIndex(int index);
         
-        void SetExplinPutBallImage(int page);
+        void SetExplainPutBallImage(int page);
         void BallDetectStatus(string msg);
 
     }
