@@ -52,7 +52,7 @@ namespace CalibrationLE.Presenters.Pages
         public ExtDeviceCalibrationPresenter(IExtDeviceCalibrationView view, int sub_step, IExtDevice ext_device, IProjectionMapping projectionMapping, ILogger logger)
         {
             _view = view;
-            _view.TESTBOTTONCLICKED += new EventHandler(OnTESTBUTTON);
+            _view.TESTBUTTONCLICKED += new EventHandler(OnTESTBUTTON);
 
             // Any other value would make GetSymmetryPosition fall through to left-bottom, so it is
             // rejected here.

@@ -20,7 +20,7 @@ namespace CalibrationLE.Views.Pages
         public event EventHandler MoveUpButtonMouseUp;
         public event EventHandler MoveDownButtonMouseDown;
         public event EventHandler MoveDownButtonMouseUp;
-        public event EventHandler TESTBOTTONCLICKED;
+        public event EventHandler TESTBUTTONCLICKED;
 
         private readonly Label _explain;
         private readonly PictureBox _picExplain = new PictureBox { Size = new Size(160, 120), BorderStyle = BorderStyle.FixedSingle };
@@ -45,7 +45,7 @@ namespace CalibrationLE.Views.Pages
             _btnRight = NewHoldButton("btnRight", () => MoveRightButtonMouseDown?.Invoke(this, EventArgs.Empty), () => MoveRightButtonMouseUp?.Invoke(this, EventArgs.Empty));
             _btnUp = NewHoldButton("btnUp", () => MoveUpButtonMouseDown?.Invoke(this, EventArgs.Empty), () => MoveUpButtonMouseUp?.Invoke(this, EventArgs.Empty));
             _btnDown = NewHoldButton("btnDown", () => MoveDownButtonMouseDown?.Invoke(this, EventArgs.Empty), () => MoveDownButtonMouseUp?.Invoke(this, EventArgs.Empty));
-            _btnTest.Click += (s, e) => TESTBOTTONCLICKED?.Invoke(this, EventArgs.Empty);
+            _btnTest.Click += (s, e) => TESTBUTTONCLICKED?.Invoke(this, EventArgs.Empty);
             _btnTest.Visible = false;
 
             _explain = AddLabel();

@@ -21,7 +21,7 @@ namespace CalibrationLE.Views.Pages
         event EventHandler MoveUpButtonMouseUp;
         event EventHandler MoveDownButtonMouseDown;
         event EventHandler MoveDownButtonMouseUp;
-        event EventHandler TESTBOTTONCLICKED;
+        event EventHandler TESTBUTTONCLICKED;
         void SetTextToDisplay();
         /// <summary>
         /// The explanation shown depends on both the page number and the stance side.
