@@ -28,14 +28,14 @@ namespace CalibrationLE.Presenters.Pages
             _logger = logger;
             _extDevice = ext_device;
 
-            _view.RefleshClicked += OnRefleshClicked;
+            _view.RefreshClicked += OnRefreshClicked;
             _view.DeviceSelectionChanged += OnDeviceSelectionChanged;
         }
 
         //---------------------------------------
         // イベントハンドラー
         //---------------------------------------
-        protected virtual void OnRefleshClicked(object sender, EventArgs ea) // Refleshボタンをクリック
+        protected virtual void OnRefreshClicked(object sender, EventArgs ea) // Refreshボタンをクリック
         {
             _view.ShowDeviceSearching();
             _view.DeviceList = _extDevice.GetDevices().ToList();

@@ -11,11 +11,11 @@ namespace CalibrationLE.Views.Pages
     public class ExtDeviceSelectionView : WizardPageView, IExtDeviceSelectionView
     {
         public event EventHandler DeviceSelectionChanged;
-        public event EventHandler RefleshClicked;
+        public event EventHandler RefreshClicked;
 
         private readonly Label _explain;
         private readonly ListBox _lstDevice = new ListBox { Name = "lstDevice", Size = new Size(480, 200) };
-        private readonly Button _btnReflesh = NewButton("btnReflesh");
+        private readonly Button _btnRefresh = NewButton("btnRefresh");
         private readonly Label _searching;
         private List<string> _deviceList = new List<string>();
 
@@ -23,12 +23,12 @@ namespace CalibrationLE.Views.Pages
         {
             _explain = AddLabel();
             Add(_lstDevice);
-            Add(_btnReflesh);
+            Add(_btnRefresh);
             _searching = AddLabel();
             _searching.Visible = false;
 
             _lstDevice.SelectedIndexChanged += (s, e) => DeviceSelectionChanged?.Invoke(this, EventArgs.Empty);
-            _btnReflesh.Click += (s, e) => RefleshClicked?.Invoke(this, EventArgs.Empty);
+            _btnRefresh.Click += (s, e) => RefreshClicked?.Invoke(this, EventArgs.Empty);
         }
 
         public List<string> DeviceList
@@ -64,7 +64,7 @@ namespace CalibrationLE.Views.Pages
         public void SetTextToDisplay()
         {
             _explain.Text = Caption("CALIB_DEVICESELECT_EXPLAIN");
-            _btnReflesh.Text = Caption("CALIB_DEVICESELECT_REFRESH");
+            _btnRefresh.Text = Caption("CALIB_DEVICESELECT_REFRESH");
             _searching.Text = Caption("CALIB_DEVICESELECT_SEARCHING");
             SetFonts();
         }

@@ -10,7 +10,7 @@ namespace CalibrationLE.Views.Pages
     public interface IExtDeviceSelectionView : IWizardPageView
     {
         event EventHandler DeviceSelectionChanged;
-        event EventHandler RefleshClicked;
+        event EventHandler RefreshClicked;
         List<string> DeviceList { get; set; }
         string SelectedDevice { get; set; }
         void ShowDeviceSearching();
