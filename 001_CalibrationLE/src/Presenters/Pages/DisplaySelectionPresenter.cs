@@ -61,7 +61,7 @@ namespace CalibrationLE.Presenters.Pages
             // Each activation builds a new DisplaySelectionLogic from the configuration of the
             // current stance, so its display choice follows that stance.
             _view.SetTextToDisplay();
-            _view.SetButtonExplaination();
+            _view.SetButtonExplanation();
 
             _logger.Debug(string.Format("DisplaySelectionPresenter.Activate isFloorProjection={0}", info.IsFloorProjection));
             _calibrationParam = cal_param;

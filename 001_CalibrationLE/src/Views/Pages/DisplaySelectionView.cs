@@ -96,7 +96,7 @@ namespace CalibrationLE.Views.Pages
             SetFonts();
         }
 
-        public void SetButtonExplaination()
+        public void SetButtonExplanation()
         {
             _explain.Text = Caption("CALIB_DISPLAY_EXPLAIN");
         }

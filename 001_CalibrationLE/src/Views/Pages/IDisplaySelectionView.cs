@@ -18,6 +18,6 @@ namespace CalibrationLE.Views.Pages
         void EnableSelectChange();
         void DisableSelectChange();
         void SetTextToDisplay(); // ローカライズを行い各コントロールのテキストを更新する
-        void SetButtonExplaination();
+        void SetButtonExplanation();
     }
 }
