@@ -32,7 +32,7 @@ namespace Form.Shot
 		/// <summary>
 		/// Copy of BallObject for the current shot; replaced on each update and destroyed on clear.
 		/// </summary>
-		private GameObject _boll = null;
+		private GameObject _ball = null;
 
 		#endregion
 
@@ -204,14 +204,14 @@ namespace Form.Shot
 					yield return new WaitForSeconds(delay);
 					try
 					{
-						if (_boll != null)
+						if (_ball != null)
 						{
 							postscript = "Ball:" + ball.Value.Location.X.ToString();
 							postscript += "," + ball.Value.Location.Y.ToString();
 							postscript += "," + ball.Value.Location.Z.ToString();
 							// Height is kept from the spawn position; only X and Z come from the
 							// recorded point.
-							_boll.transform.localPosition = new Vector3((float)ball.Value.Location.X * direction_x, _boll.transform.localPosition.y, (float)ball.Value.Location.Z * direction_z);
+							_ball.transform.localPosition = new Vector3((float)ball.Value.Location.X * direction_x, _ball.transform.localPosition.y, (float)ball.Value.Location.Z * direction_z);
 							manager_transfer.Output(Transfer.Logging.Level.Debug, title + "," + postscript);
 						}
 					}
@@ -247,10 +247,10 @@ namespace Form.Shot
 					FrameObject.SetActive(false);
 				}
 
-				if (_boll != null)
+				if (_ball != null)
 				{
-					Destroy(_boll.gameObject);
-					_boll = null;
+					Destroy(_ball.gameObject);
+					_ball = null;
 				}
 			}
 			catch (Exception e)
@@ -277,18 +277,18 @@ namespace Form.Shot
 
 				// The old ball is destroyed before a new one is made, so repeated updates leave
 				// one ball.
-				if (_boll != null)
+				if (_ball != null)
 				{
-					Destroy(_boll.gameObject);
-					_boll = null;
+					Destroy(_ball.gameObject);
+					_ball = null;
 				}
 
 				if ((BallObject != null) && (OriginObject != null))
 				{
 					postscript += ",Ball.Instantiate()";
-					_boll = Instantiate(BallObject, OriginObject.transform);
+					_ball = Instantiate(BallObject, OriginObject.transform);
 					// Starts at the origin's X/Z centre, at the origin's local height.
-					_boll.transform.localPosition = new Vector3(0, OriginObject.transform.localPosition.y, 0);
+					_ball.transform.localPosition = new Vector3(0, OriginObject.transform.localPosition.y, 0);
 				}
 
 				postscript = "StartCoroutine():Moving()";

@@ -28,7 +28,7 @@ namespace Form.Shot
 		[SerializeField]
 		public GameObject GolfBallPrefab;
 
-		private GameObject _golf_boll_object = null;
+		private GameObject _golf_ball_object = null;
 
 		#endregion
 
@@ -118,10 +118,10 @@ namespace Form.Shot
 					FrameObject.SetActive(false);
 				}
 
-				if (_golf_boll_object != null)
+				if (_golf_ball_object != null)
 				{
-					Destroy(_golf_boll_object.gameObject);
-					_golf_boll_object = null;
+					Destroy(_golf_ball_object.gameObject);
+					_golf_ball_object = null;
 				}
 
 				postscript = "Trajectory.Manager.Initialize()";
@@ -205,8 +205,8 @@ namespace Form.Shot
 						postscript += ",GolfBallPrefab.Instantiate()";
 						// The ball is spawned only when exactly one shot exists, at the origin's
 						// local zero.
-						_golf_boll_object = Instantiate(GolfBallPrefab, OriginObject.transform);
-						_golf_boll_object.transform.localPosition = default;
+						_golf_ball_object = Instantiate(GolfBallPrefab, OriginObject.transform);
+						_golf_ball_object.transform.localPosition = default;
 					}
 
 					manager_transfer.Output(Transfer.Logging.Level.Information, title + "," + postscript);
