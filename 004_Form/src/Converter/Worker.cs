@@ -1376,7 +1376,7 @@ namespace Converter
             lock (_asyncNoticeAiClubChange)
             { _noticeAiClubChange -= value; }
         }
-        private void CallNoticeAiClubChange(String valid)
+        private void CallNoticeAiClubChange(String value)
         {
             DelegateNoticeAiClubChange callback;
 
@@ -1385,7 +1385,7 @@ namespace Converter
                 if (_noticeAiClubChange == null) { return; }
                 callback = _noticeAiClubChange;
 
-                callback(valid);
+                callback(value);
             }
         }
         // スレッド間データの排他制御用

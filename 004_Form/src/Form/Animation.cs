@@ -851,17 +851,17 @@ namespace Form
                                         for (int i = 0; i < lr.positionCount; i++)
                                         {
                                             // コピーを作成して値を操作（他メソッド・画面に影響を与えないように）
-                                            Coordinate.Vector ball_move = new Coordinate.Vector();
+                                            Coordinate.Vector shaft_point = new Coordinate.Vector();
                                             switch (i)
                                             {
                                                 case 0:
-                                                    ball_move = frame.Shaft.Line.Start.Clone();
+                                                    shaft_point = frame.Shaft.Line.Start.Clone();
                                                     break;
                                                 case 1:
-                                                    ball_move = frame.Shaft.Line.End.Clone();
+                                                    shaft_point = frame.Shaft.Line.End.Clone();
                                                     break;
                                             }
-                                            lr.SetPosition(i, new Vector3((float)ball_move.X, (float)ball_move.Y, (float)ball_move.Z));
+                                            lr.SetPosition(i, new Vector3((float)shaft_point.X, (float)shaft_point.Y, (float)shaft_point.Z));
                                         }
                                     }
 

@@ -28,12 +28,12 @@ namespace Transfer
         {
             lock (_async_communication)
             {
-                var buffer = (UdpClient)result.AsyncState;
+                var client = (UdpClient)result.AsyncState;
                 // EndSend must be called once per BeginSend, before the next send starts. A failed
                 // send loses only its line: the queue still drains and idle is still signalled.
                 try
                 {
-                    buffer.EndSend(result);
+                    client.EndSend(result);
                 }
                 catch (System.Exception)
                 {
