@@ -68,7 +68,7 @@ namespace Form.Shot
 				{
 					// Frame i shows label 101 + i, so the inspector order of FrameObjects decides
 					// which label each frame gets; e.g. the third frame (i = 2) shows label 103.
-					Result.Shot.EnumLabel category = (Result.Shot.EnumLabel)(101 + i);
+					Result.Shot.EnumLabel category = Result.Shot.EnumLabel.Left + i;
 					bool active = false;
 					string name = "";
 					string value = "--";

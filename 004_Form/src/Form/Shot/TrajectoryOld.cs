@@ -168,7 +168,7 @@ namespace Form.Shot
 						postscript = "LeftOrigin:" + configuration.Equipment.LeftOrigin.ToString();
 						// In the left-handed setup measurement key 5 is negated, e.g. 3.2 becomes
 						// -3.2; all other keys pass unchanged.
-						if (configuration.Equipment.LeftOrigin && (measurement.Key == 5))
+						if (configuration.Equipment.LeftOrigin && (measurement.Key == (int)Result.Measurement.EnumCategory.SideSpin))
 						{
 							data.Measurements[measurement.Key].Numeric *= -1;
 						}
@@ -235,11 +235,11 @@ namespace Form.Shot
 				if (MeasurementLeftObject != null)
 				{
 					// Key 201 is the left panel showing carry, 202 the right panel showing run.
-					game_objects[201] = MeasurementLeftObject;
+					game_objects[(int)Result.Measurement.EnumCategory.Carry] = MeasurementLeftObject;
 				}
 				if (MeasurementRightObject != null)
 				{
-					game_objects[202] = MeasurementRightObject;
+					game_objects[(int)Result.Measurement.EnumCategory.Run] = MeasurementRightObject;
 				}
 
 				global::Trajectory.Manager manager_trajectory = Singleton.Template<global::Trajectory.Manager>.Instance;
@@ -250,7 +250,7 @@ namespace Form.Shot
 					float path_value = manager_trajectory.Carry();
 					string path_title = "タイトル";
 					string path_value_value = "データ";
-					if (game_object.Key == 202)
+					if (game_object.Key == (int)Result.Measurement.EnumCategory.Run)
 					{
 						path_category = "run";
 						path_value = manager_trajectory.Run();
@@ -267,7 +267,7 @@ namespace Form.Shot
 						Result.Shot shot = shots.First().Clone();
 
 						Result.Shot.EnumLabel label_category = Result.Shot.EnumLabel.TrajectoryLeft;
-						if (game_object.Key == 202)
+						if (game_object.Key == (int)Result.Measurement.EnumCategory.Run)
 						{
 							label_category = Result.Shot.EnumLabel.TrajectoryRight;
 						}
