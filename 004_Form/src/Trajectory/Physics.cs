@@ -158,12 +158,12 @@ namespace Trajectory
 
 #region "CONVERTER"
         /// <summary>
-        /// With the divisor at 1 the vector is only narrowed to float.
+        /// With the divisor at 1 the vector is copied unchanged.
         /// </summary>
         private Vector3 Convert2UnityVector(Wrapper.GenericVector genericVector)
         {
             int Div = 1;
-            return new Vector3((float)genericVector.x / Div, (float)genericVector.y / Div, (float)genericVector.z / Div);
+            return new Vector3(genericVector.x / Div, genericVector.y / Div, genericVector.z / Div);
         }
 
         public void addDataToCParameter(IntPtr CParameterObject, CParameter cParameterData)
