@@ -374,8 +374,8 @@ namespace Trajectory
                 cStartParamData.SideSpin = shot_data.Measurements[(int)Result.Measurement.EnumCategory.SideSpin].Numeric;
             }
             cStartParamData.nAxisX = 0;
-            cStartParamData.nAxisX = 0;
-            cStartParamData.nAxisX = 0;
+            cStartParamData.nAxisY = 0;
+            cStartParamData.nAxisZ = 0;
             cStartParamData.SimulateSpin = true;
         }
         /// <summary>
