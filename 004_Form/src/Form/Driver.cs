@@ -6,7 +6,6 @@ using Converter;
 using DG.Tweening;
 using Coordinate;
 using Setting;
-using Coordinate;
 
 namespace Form
 {

@@ -12,9 +12,9 @@ namespace Trajectory
     /// </summary>
     public class Manager : Template<Manager>
     {
-        public new delegate void DelegateComplete();
+        public delegate void DelegateComplete();
 
-        private new ShotData _shot_data = new ShotData();
+        private ShotData _shot_data = new ShotData();
         private readonly object _async_shot_data = new object();
 
         private Vector3 _carry_position = new Vector3();
@@ -24,7 +24,7 @@ namespace Trajectory
         protected readonly object _async_complete = new object();
         private DelegateComplete _complete = null;
 
-        new public void Initialize()
+        public void Initialize()
         {
             // Resets the shot and both positions together so readers never see a new shot with old
             // distances.
