@@ -1012,18 +1012,18 @@ namespace Form
                 {
                     if (0 <= information.Shot.ImpactFrame)
                     {
-                        int ball_impact_pram = (int)information.Shot.ImpactFrame;
+                        int impact_frame = (int)information.Shot.ImpactFrame;
                         // The offset ends up as the largest impact frame among the shots. That is
                         // how many steps must pass before the latest-impact shot reaches impact.
-                        if (ball_impact_offset < 0 || ball_impact_offset < ball_impact_pram)
+                        if (ball_impact_offset < 0 || ball_impact_offset < impact_frame)
                         {
-                            ball_impact_offset = ball_impact_pram;
+                            ball_impact_offset = impact_frame;
                         }
                         // This keeps the longest stretch from impact to the last frame, counting
                         // the impact frame itself. Frames.Count 30 with impact 10 gives 20.
-                        if (ball_impact_frame_max < 0 || ball_impact_frame_max < information.Shot.Frames.Count - ball_impact_pram)
+                        if (ball_impact_frame_max < 0 || ball_impact_frame_max < information.Shot.Frames.Count - impact_frame)
                         {
-                            ball_impact_frame_max = information.Shot.Frames.Count - ball_impact_pram;
+                            ball_impact_frame_max = information.Shot.Frames.Count - impact_frame;
                         }
 
                         // Heads and balls start fully transparent and active. The first valid
@@ -1052,12 +1052,12 @@ namespace Form
                             // This maps the step to the shot's own frame so that all impacts land
                             // on the same step. With the largest impact 10, a shot with impact 4
                             // reads frame -6 at step 0 and starts on step 6.
-                            int pram = (int)_informations[index].Shot.ImpactFrame - ball_impact_offset + frame_index;
-                            if (0 <= pram && _informations[index].Shot.Frames.Count > pram)
+                            int shot_frame = (int)_informations[index].Shot.ImpactFrame - ball_impact_offset + frame_index;
+                            if (0 <= shot_frame && _informations[index].Shot.Frames.Count > shot_frame)
                             {
-                                if (_informations[index].Shot.Frames[pram].Ball.Valid && _informations[index].Shot.Frames[pram].Ball.Location != null)
+                                if (_informations[index].Shot.Frames[shot_frame].Ball.Valid && _informations[index].Shot.Frames[shot_frame].Ball.Location != null)
                                 {
-                                    Coordinate.Vector adjust_value = _informations[index].Shot.Frames[pram].Ball.Location.Clone();
+                                    Coordinate.Vector adjust_value = _informations[index].Shot.Frames[shot_frame].Ball.Location.Clone();
                                     Vector3 target_value = new Vector3(
                                         (float)adjust_value.X,
                                         (float)adjust_value.Y,
@@ -1118,13 +1118,13 @@ namespace Form
                                     }
                                 }
 
-                                if (_informations[index].Shot.Frames[pram].Face.Valid && _informations[index].Shot.Frames[pram].Face.Location != null)
+                                if (_informations[index].Shot.Frames[shot_frame].Face.Valid && _informations[index].Shot.Frames[shot_frame].Face.Location != null)
                                 {
-                                    Coordinate.Vector adjust_value_location = _informations[index].Shot.Frames[pram].Face.Location.Clone();
+                                    Coordinate.Vector adjust_value_location = _informations[index].Shot.Frames[shot_frame].Face.Location.Clone();
                                     // Degree is the adjusted angle that OnUpdate stored on the
                                     // shot's frame. Information.Shot is cloned after that write,
                                     // so this reads the adjusted value.
-                                    Coordinate.Vector adjust_value_degree = _informations[index].Shot.Frames[pram].Face.Degree.Clone();
+                                    Coordinate.Vector adjust_value_degree = _informations[index].Shot.Frames[shot_frame].Face.Degree.Clone();
 
                                     Vector3 target_value_location = new Vector3(
                                         (float)adjust_value_location.X,
